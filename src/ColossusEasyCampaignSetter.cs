@@ -1,0 +1,4 @@
+public class ColossusEasyCampaignSetter : ColossusCampaignSetter {
+    public override bool IncreaseCombat { get { return false; } }
+
+}

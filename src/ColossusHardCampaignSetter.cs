@@ -1,0 +1,4 @@
+public class ColossusHardCampaignSetter : ColossusCampaignSetter {
+    public override bool IncreaseCombat { get { return true; } }
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class IosIapHelper : MonoBehaviour {
+	void Start() {
+		Destroy(this.gameObject);
+	}
+}

@@ -1,0 +1,14 @@
+public class TriggerAbility
+{
+  public TriggerAbility()
+  {
+  }
+  public virtual void CardPlayed(GameCard gc)
+  {
+  }
+
+  public virtual int ModifyPlayerCombat(GameState game, int combat)
+  {
+    return 0;
+  }
+}
