@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+// The typed commands: each one acts on the game as a player's touch would, then runs frames until the game is idle
+// and returns the screen.
+public class Shell
+{
+	const int Fps = 30;
+	public float SettleSeconds = 1.5f;
+	public float MaxSeconds = 120f;
+
+	public void Start() {
+		Scenes.RegisterAll();
+		Scenes.FirstScene();
+		Settle();
+	}
+
+	public string Run(string line) {
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#")) return null;
+		var parts = line.Split(new[] { ' ' }, 2);
+		string cmd = parts[0].ToLowerInvariant(), arg = parts.Length > 1 ? parts[1].Trim() : "";
+		switch (cmd) {
+		case "screen": return Screen();
+		case "quit": EngineHost.QuitRequested = true; return null;
+		case "click": {
+			var c = FindControl(arg);
+			if (c == null) return "no control " + arg;
+			GuiFrame.Click = c.Index;
+			break;
+		}
+		case "type": {
+			var p = arg.Split(new[] { ' ' }, 2);
+			GuiFrame.TypeIndex = int.Parse(p[0]);
+			GuiFrame.TypeText = p.Length > 1 ? p[1] : "";
+			break;
+		}
+		case "key":
+			InputFrame.Key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+			break;
+		case "obj": case "dbl": case "rclick": {
+			var go = FindObject(arg);
+			if (go == null) return "no object " + arg;
+			MoveTo(go);
+			if (cmd == "rclick") { InputFrame.RightClick = true; Frames(1); break; }
+			Press();
+			if (cmd == "dbl") { Frames(2); Press(); }
+			break;
+		}
+		case "drag": {
+			var p = SplitNames(arg);
+			GameObject from = FindObject(p[0]), to = p.Length > 1 ? FindObject(p[1]) : null;
+			if (from == null || to == null) return "no object " + arg;
+			Drag(from, to);
+			break;
+		}
+		case "wait":
+			Frames((int)(float.Parse(arg, CultureInfo.InvariantCulture) * Fps));
+			break;
+		case "push": {
+			var p = arg.Split(new[] { ' ' }, 3);
+			GCM.Deliver(new Dictionary<string, object> { { "game_id", p[0] }, { "turn", p[1] }, { "message", p.Length > 2 ? p[2] : "" } });
+			break;
+		}
+		default: return "unknown command " + cmd;
+		}
+		Settle();
+		return Screen();
+	}
+
+	static string[] SplitNames(string arg) {
+		if (arg.StartsWith("\"")) {
+			int end = arg.IndexOf('"', 1);
+			return new[] { arg.Substring(1, end - 1) }.Concat(SplitNames(arg.Substring(end + 1).Trim())).Where(s => s.Length > 0).ToArray();
+		}
+		return arg.Split(new[] { ' ' }, 2);
+	}
+
+	void Press() {
+		InputFrame.MouseHeld = true;
+		Frames(1);
+		InputFrame.MouseHeld = false;
+		Frames(1);
+	}
+
+	void MoveTo(GameObject go) {
+		InputFrame.MousePosition = Camera.main.WorldToScreenPoint(go.transform.position);
+		Frames(1);
+	}
+
+	void Drag(GameObject from, GameObject to) {
+		MoveTo(from);
+		InputFrame.MouseHeld = true;
+		Frames(1);
+		Vector3 a = InputFrame.MousePosition, b = Camera.main.WorldToScreenPoint(to.transform.position);
+		for (int i = 1; i <= 10; i++) {
+			InputFrame.MousePosition = Vector3.Lerp(a, b, i / 10f);
+			Frames(1);
+		}
+		InputFrame.MouseHeld = false;
+		Frames(1);
+	}
+
+	public void Frames(int n) {
+		for (int i = 0; i < n && !EngineHost.QuitRequested; i++) EngineHost.Frame();
+	}
+
+	// Runs frames until no request or load is pending and the game waits for the player.
+	public void Settle() {
+		Frames((int)(SettleSeconds * Fps));
+		var deadline = DateTime.Now.AddSeconds(20);
+		int simFrames = 0;
+		while (!EngineHost.QuitRequested && simFrames < MaxSeconds * Fps && DateTime.Now < deadline) {
+			bool busy = EngineHost.Busy;
+			if (!busy && !Scenes.GameBusy()) break;
+			if (busy) Thread.Sleep(2);
+			EngineHost.Frame();
+			simFrames++;
+		}
+		Frames(3);
+	}
+
+	GuiControl FindControl(string arg) {
+		var controls = GuiFrame.Controls;
+		int n;
+		if (int.TryParse(arg, out n)) return controls.FirstOrDefault(c => c.Index == n);
+		Func<GuiControl, bool> named = c => (c.Text ?? "").IndexOf(arg, StringComparison.OrdinalIgnoreCase) >= 0 || (c.Texture ?? "").IndexOf(arg, StringComparison.OrdinalIgnoreCase) >= 0;
+		Func<GuiControl, bool> touchable = c => c.Kind == "button" || c.Kind == "toggle" || c.Kind == "field";
+		var hit = controls.FirstOrDefault(c => touchable(c) && named(c));
+		if (hit != null) return hit;
+		// a tap on a label or image lands on the control drawn under it
+		var shown = controls.FirstOrDefault(named);
+		if (shown == null) return null;
+		var at = new Vector2(shown.Rect.x + shown.Rect.width / 2, shown.Rect.y + shown.Rect.height / 2);
+		return controls.LastOrDefault(c => touchable(c) && c.Rect.Contains(at));
+	}
+
+	static GameObject FindObject(string name) {
+		var all = EngineHost.AllObjects.Where(g => g.activeInHierarchy && g.collider != null && g.collider.enabled).ToList();
+		return all.LastOrDefault(g => g.name == name) ?? all.LastOrDefault(g => g.name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0);
+	}
+
+	public string Screen() {
+		var sb = new StringBuilder();
+		foreach (var c in GuiFrame.Controls) {
+			if (string.IsNullOrEmpty(c.Text) && c.Texture == null && (c.Kind == "label" || c.Kind == "box")) continue;
+			sb.Append("[" + c.Index + "] " + c.Kind);
+			if (c.Kind == "toggle") sb.Append(c.On ? " [x]" : " [ ]");
+			if (c.Texture != null) sb.Append(" <" + c.Texture + ">");
+			if (c.Texture == null || !string.IsNullOrEmpty(c.Text)) sb.Append(" \"" + c.Text + "\"");
+			sb.AppendLine();
+		}
+		foreach (var go in EngineHost.AllObjects.Where(g => g.activeInHierarchy)) {
+			var tm = go.GetComponent<TextMesh>();
+			if (tm != null && !string.IsNullOrEmpty(tm.text)) sb.AppendLine("text " + go.name + ": \"" + tm.text + "\"");
+			var ut = go.GetComponent<UnityEngine.UI.Text>();
+			if (ut != null && ut.enabled && !string.IsNullOrEmpty(ut.text)) sb.AppendLine("text " + go.name + ": \"" + ut.text + "\"");
+		}
+		foreach (var go in EngineHost.AllObjects.Where(g => g.activeInHierarchy && g.collider != null && g.collider.enabled)) {
+			var r = go.renderer;
+			var tex = r != null && r.enabled && r.material != null && r.material.mainTexture != null ? " " + r.material.mainTexture.name : "";
+			sb.AppendLine("obj \"" + go.name + "\"" + tex);
+		}
+		return sb.ToString();
+	}
+}
