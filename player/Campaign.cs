@@ -126,7 +126,10 @@ public static partial class Scenes
 			});
 			return go;
 		}).ToArray();
-		s.awardedLevels = GambitAwards();
+		// the mission whose level file rewards each gambit (a boss counts as the mission after its chapter's last)
+		string[] gambits = { "Frontier Fleet", "Political Maneuver", "Smuggling Run", "Rise to Power", "Bold Raid", "Unlikely Alliance", "Surprise Assault", "Energy Shield", "Salvage Operation" };
+		int[] awarded = { 2, 4, 6, 7, 9, 11, 13, 14, 15 };
+		s.awardedLevels = gambits.Select((n, i) => new GambitAwardedLevel { name = n, level = awarded[i] }).ToList();
 		s.pagesText = Kit.Label(root, "Pages", "Pages: 1 / 2", 0.78f);
 		s.ScrollLeftButton = Kit.Gui<GuiButton>(root, "Prev", 0.05f, 0.78f, 0.15f, 0.06f, b => { b.text = "Prev"; b.target = root; b.targetMessage = "ScrollPrev"; }).gameObject;
 		s.ScrollRightButton = Kit.Gui<GuiButton>(root, "Next", 0.8f, 0.78f, 0.15f, 0.06f, b => { b.text = "Next"; b.target = root; b.targetMessage = "ScrollNext"; }).gameObject;

@@ -20,17 +20,17 @@ public static partial class Scenes
 		go.transform.localScale = Vector3.one * scale;
 	}
 
-	static TextMesh Text(string name, GameObject parent) {
+	static TextMesh Mesh(string name, GameObject parent) {
 		var go = Kit.Obj(name, parent);
 		Kit.Add<Renderer>(go);
 		return Kit.Add<TextMesh>(go);
 	}
 
-	// A glow that code switches on by enabling it and its renderer.
-	static GlowScript Glow(GameObject parent, bool on = false) {
+	// A glow, hidden: the tutorial highlights switch on the script and its renderer, the portraits only the renderer.
+	static GlowScript Glow(GameObject parent, bool running = false) {
 		var go = Kit.Obj("Glow", parent, parent.transform.position);
-		Kit.Add<Renderer>(go).enabled = on;
-		return Kit.Add<GlowScript>(go, g => { g.Styles = new[] { new GlowColor { style = CardTintStyle.None, color1 = Color.white, color2 = Color.white } }; g.enabled = on; });
+		Kit.Add<Renderer>(go).enabled = false;
+		return Kit.Add<GlowScript>(go, g => { g.Styles = new[] { new GlowColor { style = CardTintStyle.None, color1 = Color.white, color2 = Color.white } }; g.enabled = running; });
 	}
 
 	static ButtonScript ScrollButton(string name, Vector3 pos, GameObject target = null, string message = null) {
@@ -59,12 +59,12 @@ public static partial class Scenes
 			p.IsOppPlayer = opp;
 			p.ui = ui;
 			p.cardRenderer = go.renderer;
-			p.authorityText2Digit = Text(name + "Authority", auth);
-			p.authorityText3Digit = Text(name + "Authority3", auth);
-			p.nameText = Text(name + "Name", go);
+			p.authorityText2Digit = Mesh(name + "Authority", auth);
+			p.authorityText3Digit = Mesh(name + "Authority3", auth);
+			p.nameText = Mesh(name + "Name", go);
 			p.detonator = Kit.Add<Detonator>(Kit.Obj("Detonator", go));
 			p.bigDetonator = Kit.Add<Detonator>(Kit.Obj("BigDetonator", go));
-			p.glowObject = Glow(go);
+			p.glowObject = Glow(go, true);
 		});
 	}
 
@@ -170,13 +170,13 @@ public static partial class Scenes
 		ui.LocalPlayerScript = Portrait(ui, "LocalPlayer", false, -8);
 		ui.OppPlayerScript = Portrait(ui, "OppPlayer", true, 8);
 		Glow(Kit.Obj("DeckGlow", null, new Vector3(-7.5f, 0, -8)));
-		ui.deck0Count = Text("Deck0Count", null);
-		ui.deck1Count = Text("Deck1Count", null);
+		ui.deck0Count = Mesh("Deck0Count", null);
+		ui.deck1Count = Mesh("Deck1Count", null);
 		var coin = Kit.Obj("CoinIcon", null, new Vector3(6, 0, 0));
 		var combat = Kit.Obj("CombatIcon", null, new Vector3(8, 0, 0));
 		foreach (var icon in new[] { coin, combat }) { Kit.Add<Renderer>(icon); Glow(icon); }
-		ui.tradeCounter = Text("TradeCount", coin);
-		ui.combatCounter = Text("CombatCount", combat);
+		ui.tradeCounter = Mesh("TradeCount", coin);
+		ui.combatCounter = Mesh("CombatCount", combat);
 
 		var plane = Box("DiscardPlane", null, new Vector3(0, 3.5f, 0), Screenful);
 		plane.renderer.enabled = false;
@@ -195,7 +195,7 @@ public static partial class Scenes
 		cancel.collider.enabled = false;
 		Kit.Add<CardMenuPlane>(cancel, p => p.ui = ui);
 		ui.cardMenuSystem = Kit.Add<CardMenuSystem>(Kit.Obj("CardMenuSystem"), m => {
-			m.mMenuCamera = menuCam.camera ?? menuCam.GetComponent<Camera>();
+			m.mMenuCamera = menuCam.GetComponent<Camera>();
 			m.cancelPlane = cancel;
 			m.cardPrefab = ui.cardFab;
 			m.ui = ui;
@@ -228,7 +228,7 @@ public static partial class Scenes
 		var menu = Kit.Add<GameMenu>(Kit.Obj("GameMenu"));
 		var panel = Kit.Obj("GameMenuPanel", menu.gameObject);
 		menu.Ui = ui;
-		menu.UiParent = Kit.Add<GuiBox>(panel, b => { b.location = new Rect(0.25f, 0.1f, 0.5f, 0.8f); b.guiDepth = 1; });
+		menu.UiParent = Kit.Add<GuiBox>(panel, b => b.location = new Rect(0.25f, 0.1f, 0.5f, 0.8f));
 		menu.TurnLabel = Kit.Gui<GuiLabel>(panel, "TurnLabel", 0.05f, 0.03f, 0.9f, 0.08f);
 		menu.MainLabel = Kit.Gui<GuiLabel>(panel, "MainLabel", 0.05f, 0.12f, 0.9f, 0.15f);
 		menu.OnlineLabel = Kit.Gui<GuiLabel>(panel, "OnlineLabel", 0.05f, 0.28f, 0.9f, 0.08f);

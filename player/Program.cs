@@ -6,19 +6,19 @@ using UnityEngine;
 public static class Program
 {
 	public static int Main(string[] args) {
-		TextReader input = Console.In;
+		TextReader input = System.Console.In;
 		for (int i = 0; i < args.Length; i++) {
 			if (args[i] == "--notif" && i + 1 < args.Length) AndroidJavaClass.IntentNotifData = args[++i];
 			else input = File.OpenText(args[i]);
 		}
 		var shell = new Shell();
 		shell.Start();
-		Console.WriteLine(shell.Screen());
+		System.Console.WriteLine(shell.Screen());
 		string line;
 		while (!EngineHost.QuitRequested && (line = input.ReadLine()) != null) {
-			Console.WriteLine("> " + line);
+			System.Console.WriteLine("> " + line);
 			var screen = shell.Run(line);
-			if (screen != null) Console.WriteLine(screen);
+			if (screen != null) System.Console.WriteLine(screen);
 		}
 		EngineHost.SendToAll("OnApplicationQuit", null);
 		return 0;

@@ -58,7 +58,8 @@ public static partial class Scenes
 	static void Backdrop(GameObject root) {
 		root.tag = "GUI_Backdrop";
 		Kit.Add<GuiBackgroundImage>(root, b => { b.location = new Rect(0, 0, 1, 1); b.guiDepth = 100; });
-		Kit.Add<Camera>(Kit.Obj("BackdropCamera", root)).tag = "MainCamera";
+		Kit.Obj("BackdropCamera", root).tag = "MainCamera";
+		Kit.Add<Camera>(root.transform.GetChild(0).gameObject);
 	}
 
 	[Prefab("prefabs/OnlineIndicator")]

@@ -140,8 +140,15 @@ public class Shell
 		return controls.LastOrDefault(c => touchable(c) && c.Rect.Contains(at));
 	}
 
+	static List<GameObject> Clickables() {
+		return EngineHost.AllObjects.Where(g => g.activeInHierarchy && g.collider != null && g.collider.enabled).ToList();
+	}
+
+	// NAME, or #N for the object listed with #N (objects that share a name).
 	static GameObject FindObject(string name) {
-		var all = EngineHost.AllObjects.Where(g => g.activeInHierarchy && g.collider != null && g.collider.enabled).ToList();
+		var all = Clickables();
+		int n;
+		if (name.StartsWith("#") && int.TryParse(name.Substring(1), out n)) return n < all.Count ? all[n] : null;
 		return all.LastOrDefault(g => g.name == name) ?? all.LastOrDefault(g => g.name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0);
 	}
 
@@ -161,10 +168,12 @@ public class Shell
 			var ut = go.GetComponent<UnityEngine.UI.Text>();
 			if (ut != null && ut.enabled && !string.IsNullOrEmpty(ut.text)) sb.AppendLine("text " + go.name + ": \"" + ut.text + "\"");
 		}
-		foreach (var go in EngineHost.AllObjects.Where(g => g.activeInHierarchy && g.collider != null && g.collider.enabled)) {
+		var objs = Clickables();
+		for (int i = 0; i < objs.Count; i++) {
+			var go = objs[i];
 			var r = go.renderer;
 			var tex = r != null && r.enabled && r.material != null && r.material.mainTexture != null ? " " + r.material.mainTexture.name : "";
-			sb.AppendLine("obj \"" + go.name + "\"" + tex);
+			sb.AppendLine("obj \"" + go.name + "\"" + tex + (objs.Count(o => o.name == go.name) > 1 ? " #" + i : ""));
 		}
 		return sb.ToString();
 	}

@@ -256,7 +256,7 @@ public class AppUi : MonoBehaviour, IAppUi {
 
     public static void LoadSinglePlayerGame(StartGameInfo info) {
         Reset();
-        StartAppUiMode = info.Level==null ? AppUiMode.SinglePlayer_vsAI : AppUiMode.SinglePlayer_Campaign;
+        StartAppUiMode = info.Level==null || info.Level.StartsWith("VsAi-") ? AppUiMode.SinglePlayer_vsAI : AppUiMode.SinglePlayer_Campaign;
         StartGameState = new GameState();
         StartGameState.StartGame(GameMode.SinglePlayer, info);
         Debug.Log("Loading SinglePlayer Save uimode=" + StartAppUiMode);
@@ -928,7 +928,7 @@ public class AppUi : MonoBehaviour, IAppUi {
                 anim.AddAnim(new CardAnim(GetDiscardTransform(gc.owner, gc.owner.discard.Count), gc, cardTweenSpeeds.FromPlayedToDiscardAnimSpeed));
             }
             AddAnim(anim);
-        } else if (reason == CardMovedReason.DrawCard) {
+        } else if (reason == CardMovedReason.Draw) {
             if (cards.Count > 0 && cards[0].owner == game.localPlayer) {
                 handScroller.Refresh();
             } else {
@@ -1033,7 +1033,7 @@ public class AppUi : MonoBehaviour, IAppUi {
                         scroller = oppHandScroller;
                     }
 
-                    if (reason == CardMovedReason.DrawCard) {
+                    if (reason == CardMovedReason.Draw) {
                         var anim = new CardAnim(drawloc, gc, cardTweenSpeeds.FromDeckToHandSpeed);
                         anim.animCurve = CardAnim.LINEAR_ANIMATION_CURVE;
                         AddAnim(anim);

@@ -1,21 +1,8 @@
 /*
- * Enums for card tint, card type and coroutine state, plus an interface reporting whether a card
+ * Enums for card type and coroutine state, plus an interface reporting whether a card
  * animation has ended.
  */
 using UnityEngine;
-
-public enum CardTintStyle {
-	None,
-	Selectable,
-	Special,
-	Red,
-	Gray,
-	Selected,
-	Hover
-	
-	
-
-}
 
 public enum CardType {
 	Ship,

@@ -201,7 +201,7 @@ public class ControlAiBehavior : RankingAiBehavior
 			{
 				return -1;
 			}
-			if (gc.def.cardType != CardType.Mech)
+			if (gc.def.cardType != CardType.Ship)
 			{
 				return -1;
 			}

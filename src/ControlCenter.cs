@@ -32,7 +32,7 @@ public class ChoiceAbility : CardAbility
 {
 		private ChoiceItem[] mItems;
 		
-		public ChoiceAbility (string title, ChoiceItem[] items)
+		public ChoiceAbility (string title, params ChoiceItem[] items)
 		{
 				mItems = items;
 		}

@@ -15,7 +15,7 @@ public class CoroutineAnim : ICardAnim {
 	public bool IsEnded {
 		get {
 			switch (mState) {
-			case CoroutineAnimState.Initialized:
+			case CoroutineAnimState.NotStarted:
 				mState = CoroutineAnimState.Started;
 				mUi.StartCoroutine (BeginAnimate());
 				return false;

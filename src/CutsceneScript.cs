@@ -42,8 +42,8 @@ public class CutsceneScript : MonoBehaviour {
 	
 	public void OnReadStoryClick() {
 		StoryVisible = !StoryVisible;
-		HOTween.To(storyLabel, 1, "guiColor", StoryVisible ? Color.white : Color.clear);
-		HOTween.To(synopsisLabel, 1, "guiColor", StoryVisible ? Color.clear : Color.white);
+		HOTween.To(storyLabel, 1, "GuiColor", StoryVisible ? Color.white : Color.clear);
+		HOTween.To(synopsisLabel, 1, "GuiColor", StoryVisible ? Color.clear : Color.white);
 	}
 	
 	public void OnBeginClick() {

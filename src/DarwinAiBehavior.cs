@@ -309,7 +309,7 @@ public class DarwinAiBehavior : AiBehavior
                  return 2000;
              if (gc.def.name == "Explorer")
                  return 1000;
-             if (gc.def.cardType == CardType.Trade)
+             if (gc.def.cardType == CardType.Ship)
                  return 500 - gc.def.tradeCost;
              if (gc.def.cardType == CardType.Base)
                  return 100 - gc.def.tradeCost;

@@ -316,7 +316,7 @@ public class GameContext {
 	public AiBehavior ai;
 	
 	public GameContext() {}
-	public GameContext(GameCard c, string src, object obj) {
+	public GameContext(GameCard c, string src, object obj = null) {
 		card = c;
 		source = src;
 		ability = obj;

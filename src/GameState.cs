@@ -418,8 +418,10 @@ public class GameState
 		maxCombatDealtInOneTurn = info.maxCombatDealtInOneTurn;
 		combatDealtInThisTurn = info.combatDealtThisTurn;
 		totalScrapHandDiscard = info.totalScrapedCount;
-		StartGameCardInfo.FillCardInfo(info.purchasedCards, purchasedCards);
-		StartGameCardInfo.FillCardInfo(info.scrapedCards, scrapedCards);
+		foreach(StartGameCardInfo si in info.scrapedCards)
+			scrapedCards.Add(FindCard(si.CardId) ?? CreateCard(localPlayer, si.CardId, null, si.CardName, CardLoc.Null));
+		foreach(StartGameCardInfo si in info.purchasedCards)
+			purchasedCards.Add(FindCard(si.CardId) ?? CreateCard(null, si.CardId, null, si.CardName, CardLoc.Null));
 
 		rand = new RandGen(info.RandSeed);
 		StartTurnState = new StartGameInfo(this);
@@ -907,7 +909,7 @@ public class GameState
 			gc.loc = CardLoc.Hand;
 			gc.owner.hand.Add(gc);
 			NotifyCardMoved(gc, CardMovedReason.Acquire, CardLoc.CenterRow, -1, null);
-		} else if(mNextAcquireTopDeck>0 && gc.def.cardType == CardType.Ship_Outpost) {
+		} else if(mNextAcquireTopDeck>0 && gc.def.cardType == CardType.Ship) {
 			gc.loc = CardLoc.Deck;
 			gc.owner.deck.Add(gc);
 			Debug.Log(gc.def.name + "(" + gc.CardId + ") acquired to top of deck");
@@ -1028,7 +1030,7 @@ public class GameState
 		Ui.ShowMessage(title, ctx);
 	}
 
-	public void ShowMessage(string title, GameContext ctx) {
+	public void ShowMessage(string title, GameContext ctx = null) {
 		Ui.ShowMessage(title, ctx);
 		if(NetworkManager.Instance != null) {
 			NetworkManager.Instance.SendShowMessage(title, ctx);
@@ -1169,12 +1171,12 @@ public class GameState
 		SetPlayerVar(pl, pv, v, true, ctx);
 	}
 	
-	public void SetTrade(GamePlayer pl, int v, GameContext ctx)
+	public void SetTrade(GamePlayer pl, int v, GameContext ctx = null)
 	{
 		SetPlayerVar(pl, PlayerVar.Trade, v, ctx);
 	}
 	
-	public void SetCombat(GamePlayer pl, int v, GameContext ctx)
+	public void SetCombat(GamePlayer pl, int v, GameContext ctx = null)
 	{
 		SetPlayerVar(pl, PlayerVar.Combat, v, ctx);
 	}
@@ -1305,7 +1307,7 @@ public class GameState
 		if(currentPlayer.IsAi)
         	ProcessAbilityWithInputs(c.def.beforePlayAbility, c, "play", inputs);
 
-        if(c.def.cardType == CardType.Ship_Outpost) {
+        if(c.def.cardType == CardType.Ship) {
             currentPlayer.played.Add(c);
             c.loc = CardLoc.Played;
             NotifyCardMoved(c, CardMovedReason.PlayShip, CardLoc.Hand, -1, null);

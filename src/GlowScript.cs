@@ -18,7 +18,8 @@ public enum CardTintStyle
 	Gray,
 	DarkGreen,
 	Red2,
-	Special
+	Special,
+	Hover, Green2, BlueGreen, Bright, Dark
 };
 
 [System.Serializable]

@@ -56,7 +56,7 @@ public class LevelManager
     public int GetOwnedGambitCount(string gambitName)
     {
         int total = 0;
-        total += DataManager.Instance.GetData<int>(gambitName, 0);
+        total += DataManager.Instance.GetData(gambitName, 0);
         return total;
     }
 

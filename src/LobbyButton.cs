@@ -90,7 +90,7 @@ public class LobbyButton : GuiElement
                 if( game.IsInProgress || game.IsWaitStart ) // wait start comes from old games that were never started...
                 {
                     textLabel.text = "vs " + game.otherPlayer;
-                    ApplyMode( game.IsMyTurn ? LobbyButtonMode.MyTurn : LobbyButtonMode.NotMyTurn );
+                    ApplyMode( game.IsMyTurn ? LobbyButtonMode.YourTurn : LobbyButtonMode.TheirTurn );
                     leftBadgeLabel.text = System.Math.Abs(game.MyAuth).ToString();
                     rightBadgeLabel.text = System.Math.Abs(game.OppAuth).ToString();
                 }

@@ -11,7 +11,7 @@ public class MessageBoxScript : MonoBehaviour
         uiObject.SetActive(false);
     }
 
-    public void ShowMessage( string msg, string okmsg )
+    public void ShowMessage( string msg, string okmsg = null )
     {
         if( okBtn != null )
         {

@@ -78,6 +78,7 @@ public class MySerializer
   public string FinalizeXml()
   {
     mWriter.WriteEndDocument();
+    mWriter.Flush();
     return mStringBuilder.ToString();
   }
   public static string SerializeObject(object obj)

@@ -13,11 +13,6 @@ using System;
 using System.Collections.Generic;
 using Launchie;
 public  class NetworkManager {
-    public enum NetworkManagerMode {
-        Offline,
-        PassAndPlay,
-        Online
-    }
     public bool DebugNetworkMessages = false;
     public INetworkInterface Interface {
         get;

@@ -359,7 +359,7 @@ public class OnlineInfoManager : MonoBehaviour {
 		return www;
 	}
 	
-	public WWW getRegisterPurchaseWww(string purchase, string method, string code, string receipt)
+	public WWW getRegisterPurchaseWww(string purchase, string method, string code, string receipt = null)
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("token", Instance.Token);

@@ -6,7 +6,6 @@ using UnityEngine;
 using Holoville.HOTween;
 
 #region PromptChoiceInputHandler
-public delegate void PromptCallback(object data, int choice);
 
 public class PromptChoiceInputHandler : InputHandler
 {

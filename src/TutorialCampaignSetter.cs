@@ -27,7 +27,7 @@ public class TutorialCampaignSetter : CampaignSetter {
 		
 		ui.PushInputHandler(new TutorialInputHandler() { ui = ui, playableCards = new GameCard[] { gc }, zoomOnly = true, message = msg1 });
 		
-		ZoomCardScript2 zcs = FindObjectOfType(typeof(ZoomCardScript2)) as ZoomCardScript2;
+		ZoomCardScript2 zcs = UnityEngine.Object.FindObjectOfType(typeof(ZoomCardScript2)) as ZoomCardScript2;
 		while (!zcs.IsZoomed) { yield return 0; }
 		ui.PopInputHandler();
 		zcs.frozen = true;

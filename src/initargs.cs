@@ -17,7 +17,7 @@ public class InitArgs
         GlobalArgs[typ] = args;
     }
 
-    public static Hashtable Get(Type typ, bool reset, Hashtable def) 
+    public static Hashtable Get(Type typ, bool reset = false, Hashtable def = null) 
     {
         if (GlobalArgs.ContainsKey(typ))
         {
