@@ -5,10 +5,9 @@ public static partial class Scenes
 {
 	[Prefab("prefabs/ExpansionButton")]
 	static void ExpansionButton(GameObject root) {
-		var on = Kit.Obj("On", root);
-		var off = Kit.Obj("Off", root);
-		var lockIcon = Kit.Obj("Lock", root);
-		Kit.Add<GuiLabel>(lockIcon, l => { l.text = "Locked"; l.scaleFromParent = true; l.location = new Rect(0, 0.7f, 1, 0.3f); });
+		var on = Kit.Gui<GuiElement>(root, "On", 0, 0, 1, 1).gameObject;
+		var off = Kit.Gui<GuiElement>(root, "Off", 0, 0, 1, 1).gameObject;
+		var lockIcon = Kit.Gui<GuiLabel>(root, "Lock", 0, 0.7f, 1, 0.3f, l => l.text = "Locked").gameObject;
 		Kit.Add<ExpansionToggleButton>(root, b => {
 			b.onContent = on;
 			b.offContent = off;

@@ -33,7 +33,7 @@ public static partial class Scenes
 
 	// Build index 0.
 	[Scene("Start")]
-	public static void FirstScene() {
+	static void FirstScene() {
 		Kit.Add<StartGameScript>(Kit.Obj("StartGame"));
 		Kit.Add<OnlineGameLoader>(Kit.Obj("OnlineGameLoader"));
 		Kit.Add<AnalyticsManager>(Kit.Obj("Analytics"), a => a.AppId = "local");
@@ -44,7 +44,7 @@ public static partial class Scenes
 	public static bool GameBusy() {
 		var ui = AppUi.Find();
 		if (ui == null || ui.game == null) return false;
-		if (ui.IsAnimating()) return true;
+		if (ui.IsAnimating() || ui.TopInputHandler.GetType() == typeof(NullInputHandler) && !ui.game.IsEnded) return true;
 		var cur = ui.game.currentPlayer;
 		return cur != null && cur.IsAi && !ui.game.IsEnded;
 	}
@@ -72,7 +72,10 @@ public static partial class Scenes
 
 	[Prefab("prefabs/AnimatedText")]
 	static void AnimatedText(GameObject root) {
-		Kit.Add<GuiAnimatedText>(root, t => { t.Style = new GUIStyle(); t.destroyOnDone = true; });
+		// a notice at the top of the screen that stays 10 seconds, then goes
+		Func<float, AnimateTextPhase> phase = secs => new AnimateTextPhase { Location = secs > 0 ? new Rect() : new Rect(0.2f, 0.02f, 0.6f, 0.06f),
+			FontColor = Color.white, GuiColor = Color.white, AnimTime = secs, FontSize = 20, Curve = AnimationCurve.Linear(0, 0, 1, 1) };
+		Kit.Add<GuiAnimatedText>(root, t => { t.Style = new GUIStyle(); t.destroyOnDone = true; t.Phases = new[] { phase(0), phase(10) }; });
 	}
 
 	[Prefab("prefabs/SoundEffects")]
@@ -108,7 +111,7 @@ public static partial class Scenes
 			{ "Play Online", "StartOnline", "" },
 			{ "Tutorial", "LoadMenu", "Tutorial" },
 			{ "Pass and Play", "LoadMenu", "PassAndPlay" },
-			{ "Card Gallery", "LoadMenu", "CardGallery" },
+			{ "Card Gallery", "LoadUnityLevel", "CardGallery" },
 			{ "Settings", "LoadMenu", "Settings" },
 			{ "Credits", "LoadMenu", "Credits" },
 			{ "Restore Purchases", "RestorePurchases", "" },
@@ -117,6 +120,9 @@ public static partial class Scenes
 		for (int i = 0; i < buttons.GetLength(0); i++)
 			Kit.Button(root, buttons[i, 0], root, buttons[i, 1], buttons[i, 2], 0.15f + i * 0.065f);
 		menu.quitButton = Kit.Button(root, "Quit", root, "Quit", "", 0.9f);
+		var ad = Kit.Gui<GuiElement>(root, "Ad", 0.65f, 0.3f, 0.3f, 0.15f).gameObject;
+		Kit.Add<AdScript>(ad, a => { a.menu = menu; a.adButton = Kit.Gui<GuiImage>(ad, "AdImage", 0, 0, 1, 1); });
+		Kit.Gui<GuiButton>(ad, "AdButton", 0, 0, 1, 1, b => { b.text = "Open Ad"; b.target = ad; b.targetMessage = "OnAdClick"; });
 		menu.firstTimeFlash = Kit.Add<FlashingGuiElementScript>(root, f => { f.target = menu.quitButton; f.enabled = false; });
 		var dialog = Kit.Obj("ResumeDialog", root);
 		menu.resumeGameDialog = Kit.Add<DialogBoxScript>(dialog, d => {

@@ -16,7 +16,7 @@ public class Shell
 
 	public void Start() {
 		Scenes.RegisterAll();
-		Scenes.FirstScene();
+		Application.LoadLevel("Start");
 		Settle();
 	}
 
@@ -114,10 +114,12 @@ public class Shell
 	public void Settle() {
 		Frames((int)(SettleSeconds * Fps));
 		var deadline = DateTime.Now.AddSeconds(20);
-		int simFrames = 0;
+		int simFrames = 0, idle = 0;
 		while (!EngineHost.QuitRequested && simFrames < MaxSeconds * Fps && DateTime.Now < deadline) {
 			bool busy = EngineHost.Busy;
-			if (!busy && !Scenes.GameBusy()) break;
+			// idle for a second: a finished request may still lead to a load or another request
+			if (busy || Scenes.GameBusy()) idle = 0;
+			else if (++idle > Fps) break;
 			if (busy) Thread.Sleep(2);
 			EngineHost.Frame();
 			simFrames++;
@@ -152,6 +154,12 @@ public class Shell
 		return all.LastOrDefault(g => g.name == name) ?? all.LastOrDefault(g => g.name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0);
 	}
 
+	// Where an object shows on the screen, in GUI pixels (origin top-left).
+	static string At(GameObject go) {
+		var p = Camera.main.WorldToScreenPoint(go.transform.position);
+		return " at " + (int)p.x + "," + (int)(UnityEngine.Screen.height - p.y);
+	}
+
 	public string Screen() {
 		var sb = new StringBuilder();
 		foreach (var c in GuiFrame.Controls) {
@@ -160,6 +168,7 @@ public class Shell
 			if (c.Kind == "toggle") sb.Append(c.On ? " [x]" : " [ ]");
 			if (c.Texture != null) sb.Append(" <" + c.Texture + ">");
 			if (c.Texture == null || !string.IsNullOrEmpty(c.Text)) sb.Append(" \"" + c.Text + "\"");
+			if (Environment.GetEnvironmentVariable("SHOW_RECTS") != null) sb.Append($" {c.Rect.x:0},{c.Rect.y:0},{c.Rect.width:0},{c.Rect.height:0}");
 			sb.AppendLine();
 		}
 		foreach (var go in EngineHost.AllObjects.Where(g => g.activeInHierarchy)) {
@@ -173,7 +182,7 @@ public class Shell
 			var go = objs[i];
 			var r = go.renderer;
 			var tex = r != null && r.enabled && r.material != null && r.material.mainTexture != null ? " " + r.material.mainTexture.name : "";
-			sb.AppendLine("obj \"" + go.name + "\"" + tex + (objs.Count(o => o.name == go.name) > 1 ? " #" + i : ""));
+			sb.AppendLine("obj \"" + go.name + "\"" + tex + ((go.transform.rotation * new Vector3(0, 1, 0)).y < 0 ? " face down" : "") + (objs.Count(o => o.name == go.name) > 1 ? " #" + i + At(go) : ""));
 		}
 		return sb.ToString();
 	}

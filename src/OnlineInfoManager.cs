@@ -22,7 +22,7 @@ public class OnlineGameInfo
 public class OnlineInfoManager : MonoBehaviour {
 	
 	public static readonly string HOST = "app.cardgame.example";
-	public static readonly string	CONNECT_STRING = "https://app.cardgame.example";
+	public static readonly string	CONNECT_STRING = System.Environment.GetEnvironmentVariable("CONNECT_STRING") ?? "https://app.cardgame.example";
 	public static readonly int		PUBSERV_PORT = 5712;
 	
 	

@@ -69,11 +69,16 @@ namespace UnityEngine
 				if (TryCall(mb, "Start", null, false, out object result) && result is IEnumerator routine) mb.StartCoroutine(routine);
 			}
 			SendToLive("Update");
-			foreach (var co in coroutines.ToArray())
+			// repeated so that a coroutine waiting on one that just ended goes on this frame; each steps once a frame
+			for (bool stepped = true; stepped;)
 			{
-				if (co.done) continue;
-				if (co.owner.IsDestroyed || !co.owner.gameObject.activeInHierarchy) co.done = true;
-				else if (co.Ready) co.Step();
+				stepped = false;
+				foreach (var co in coroutines.ToArray())
+				{
+					if (co.done) continue;
+					if (co.owner.IsDestroyed || !co.owner.gameObject.activeInHierarchy) co.done = true;
+					else if (co.Ready) { co.Step(); stepped = true; }
+				}
 			}
 			coroutines.RemoveAll(c => c.done);
 			foreach (Action a in Tick?.GetInvocationList() ?? new Delegate[0])
@@ -342,7 +347,7 @@ namespace UnityEngine
 		{
 			for (var t = from.GetType(); t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serialized(f.FieldType))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serialized(f.FieldType))
 						f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
 		}
 

@@ -61,7 +61,7 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
+		public bool enabled = true;
 		public Vector3 size = Vector3.one;
 
 		internal bool Hit(Ray ray, out float t)
