@@ -101,9 +101,11 @@ public static partial class Scenes
 		Kit.Add<Detonator>(root);
 	}
 
-	[Prefab("prefabs/board/ZoomCard")]
-	static void ZoomCardFab(GameObject root) {
+	// Thinner than the ZoomCard plane under it, so that a click there still reaches the plane (and unzooms).
+	[Prefab("prefabs/board/ZoomedCard")]
+	static void ZoomedCard(GameObject root) {
 		Kit.Add<Renderer>(root);
+		Kit.Add<Collider>(root).size = new Vector3(1.4f, 0.02f, 2f);
 	}
 
 	[Prefab("prefabs/board/EndGameWin")]
@@ -204,7 +206,7 @@ public static partial class Scenes
 		var zoom = Kit.Clickable("ZoomCard", null, new Vector3(0, 8, 0), Screenful);
 		zoom.collider.enabled = false;
 		var zcs = Kit.Add<ZoomCardScript2>(zoom, z => {
-			z.cardPrefab = Kit.Asset("prefabs/board/ZoomCard");
+			z.cardPrefab = Kit.Asset("prefabs/board/ZoomedCard");
 			z.UseCollider = true;
 			z.leftPos = new Vector3(-5, 0, 0);
 			z.rightPos = new Vector3(5, 0, 0);

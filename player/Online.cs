@@ -50,7 +50,7 @@ public static partial class Scenes
 			b.rightBadgeLabel = Kit.Gui<GuiLabel>(go, "RightBadgeLabel", 0.85f, 0, 0.15f, 1);
 			b.textLabel = Kit.Gui<GuiLabel>(go, "Text", 0.15f, 0, 0.55f, 1);
 			b.settings = Array.ConvertAll((LobbyButtonMode[])Enum.GetValues(typeof(LobbyButtonMode)), m => new LobbyButtonSettings {
-				mode = m, bkgTexture = Resources.Load<Texture2D>("gui/lobby-" + m), headTextureName = m.ToString(), frameStyleName = "button",
+				mode = m, bkgTexture = Resources.Load<Texture2D>("gui/lobby-" + m), frameStyleName = "button",
 				leftBadgeFontColor = Color.white, rightBadgeFontColor = Color.white });
 		});
 	}

@@ -189,7 +189,7 @@ class GameServer
 		var ranked = users.OrderByDescending(u => u.Level).ThenByDescending(u => u.Stars).ThenByDescending(u => u.Wins)
 			.ThenBy(u => u.Name, StringComparer.Ordinal).ToList();
 		size = Math.Max(1, size);
-		start = Math.Clamp(start, 1, Math.Max(1, (ranked.Count - 1) / size * size + 1));
+		start = Math.Clamp(start, 1, Math.Max(1, ranked.Count - size + 1));
 		var x = new XElement("leaderboard", A("ago", 0), A("start", start), A("board", board == "" ? "lifetime" : board),
 			ranked.Skip(start - 1).Take(size).Select((u, i) => new XElement("user", A("name", u.Name), A("avatar", u.Avatar),
 				A("rank", start + i), A("rank_level", u.Level), A("rank_stars", u.Stars), A("rank_total_stars", u.Need))));

@@ -16,7 +16,21 @@ public static class Harness
 {
 	public static readonly string Root = FindRoot();
 	static Process server;
-	static int serverPort;
+	static readonly int serverPort = FreePort();
+
+	// The game reads its server's address once, so it is pointed at the loopback port before anything starts.
+	static Harness() {
+		Environment.SetEnvironmentVariable("CONNECT_STRING", ConnectString);
+		Environment.SetEnvironmentVariable("AD_URL", ConnectString + "/ad.xml");
+	}
+
+	static int FreePort() {
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
 
 	static string FindRoot() {
 		var dir = AppContext.BaseDirectory;
@@ -49,10 +63,6 @@ public static class Harness
 	// The server stand-in on a loopback port, with the given accounts; the game is pointed at it through CONNECT_STRING.
 	public static void StartServer(params string[] users) {
 		if (server != null) return;
-		var l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		serverPort = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
 		var file = Path.Combine(NewDevice(), "users.txt");
 		File.WriteAllLines(file, users);
 		var dll = Directory.GetFiles(Path.Combine(Root, "stubs", "Server", "bin"), "Server.dll", SearchOption.AllDirectories).First();
