@@ -10,7 +10,7 @@ public class PurchaseTests
 	static Registration Reg => Registration.Instance;
 
 	// The server stand-in starts once per run with the first caller's accounts: every test file must pass these.
-	static void Server() => Harness.StartServer("ann a@x pw1", "bob b@x pw2");
+	static void Server() => Harness.StartServer(OnlineTests.Users);
 
 	static void AssertNothingUnlocked() {
 		Assert.False(Reg.HasMainPackageVar.Value);
