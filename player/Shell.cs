@@ -182,7 +182,9 @@ public class Shell
 			var go = objs[i];
 			var r = go.renderer;
 			var tex = r != null && r.enabled && r.material != null && r.material.mainTexture != null ? " " + r.material.mainTexture.name : "";
-			sb.AppendLine("obj \"" + go.name + "\"" + tex + ((go.transform.rotation * new Vector3(0, 1, 0)).y < 0 ? " face down" : "") + (objs.Count(o => o.name == go.name) > 1 ? " #" + i + At(go) : ""));
+			// a card lying face down shows its back
+			if ((go.transform.rotation * new Vector3(0, 1, 0)).y < 0) tex = " face down";
+			sb.AppendLine("obj \"" + go.name + "\"" + tex + (objs.Count(o => o.name == go.name) > 1 ? " #" + i + At(go) : ""));
 		}
 		return sb.ToString();
 	}

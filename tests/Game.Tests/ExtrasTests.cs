@@ -19,7 +19,7 @@ public class ExtrasTests
 		s = shell.Run("click Play All", "click End Turn");
 		while (s.Contains("Continue?")) s = shell.Run("click OK");
 		Assert.Equal(second, Text(s, "LocalPlayerName"));
-		Assert.Equal(5, Count(s, "CardFab : Hand -1\" [^\n]* face down"));
+		Assert.Equal(5, Count(s, "CardFab : Hand -1\" face down"));
 		Assert.Equal(10, Count(s, "CardFab : Hand -1\""));
 		Assert.Contains("\"Resume Game\"", shell.Run("key Escape", "click Main Menu"));
 		Assert.True(SaveGameManager.HasPassAndPlaySaveGame);
@@ -55,7 +55,7 @@ public class ExtrasTests
 		Harness.Start(device).Run("click Settings", "click Music", "click Notifications", "click Vibration");
 		var shell = Harness.Start(device);
 		Assert.Contains("toggle [ ] \"Music\"", shell.Run("click Settings"));
-		Assert.Equal(0, PlayerPrefs.GetInt("starrealms.music", 1));
+		Assert.False(SoundManager.Find().MusicEffects);
 		Assert.Contains("toggle [ ] \"Vibration\"", shell.Run("click Notifications"));
 		Assert.False(GCM.IsNotificationVibrationEnabled());
 	}
