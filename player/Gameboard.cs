@@ -6,7 +6,8 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
 	static readonly Vector3 CardSize = new Vector3(1.4f, 0.1f, 2f);
-	static readonly Vector3 Screenful = new Vector3(34f, 0.1f, 20f);
+	// Full-screen planes: centred in a corner (where a click on them lands), large enough to cover the whole screen.
+	static readonly Vector3 Screenful = new Vector3(68f, 0.1f, 40f);
 
 	static GameObject Box(string name, GameObject parent, Vector3 pos, Vector3 size) {
 		var go = Kit.Clickable(name, parent, pos, size);
@@ -180,7 +181,7 @@ public static partial class Scenes
 		ui.tradeCounter = Mesh("TradeCount", coin);
 		ui.combatCounter = Mesh("CombatCount", combat);
 
-		var plane = Box("DiscardPlane", null, new Vector3(0, 3.5f, 0), Screenful);
+		var plane = Box("DiscardPlane", null, new Vector3(15, 3.5f, -9), Screenful);
 		plane.renderer.enabled = false;
 		plane.collider.enabled = false;
 		ui.discardPlane = Kit.Add<DiscardPlane>(plane, d => {
@@ -192,7 +193,7 @@ public static partial class Scenes
 			d.Label = Kit.Gui<GuiLabel>(plane, "ZoomPileLabel", 0.3f, 0.02f, 0.4f, 0.06f);
 		});
 
-		var cancel = Box("MenuCancel", null, new Vector3(0, 5, 0), Screenful);
+		var cancel = Box("MenuCancel", null, new Vector3(15, 5, -9), Screenful);
 		cancel.renderer.enabled = false;
 		cancel.collider.enabled = false;
 		Kit.Add<CardMenuPlane>(cancel, p => p.ui = ui);

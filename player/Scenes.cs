@@ -81,7 +81,7 @@ public static partial class Scenes
 	[Prefab("prefabs/SoundEffects")]
 	static void SoundEffects(GameObject root) {
 		Kit.Add<SoundManager>(root, s => {
-			s.Effects = new[] { "click", "card", "buy", "attack", "scrap" }.Select(n => new SoundEffect { name = n, clip = Resources.Load<AudioClip>("sound/" + n) }).ToArray();
+			s.Effects = new[] { "click", "acquire", "add-authority", "add-combat", "add-trade", "beep", "detonate", "victory", "your-turn" }.Select(n => new SoundEffect { name = n, clip = Resources.Load<AudioClip>("sound/" + n) }).ToArray();
 			s.musicSource = Kit.Add<AudioSource>(Kit.Obj("Music", root));
 			s.narratorAudio = Kit.Add<AudioSource>(Kit.Obj("Narrator", root));
 			s.defaultMusic = "music";

@@ -29,6 +29,7 @@ public class Shell
 		case "screen": return Screen();
 		case "quit": EngineHost.QuitRequested = true; return null;
 		case "click": {
+			Frames(1);
 			var c = FindControl(arg);
 			if (c == null) return "no control " + arg;
 			GuiFrame.Click = c.Index;
