@@ -31,7 +31,11 @@ public static partial class Scenes
 	static GlowScript Glow(GameObject parent, bool running = false) {
 		var go = Kit.Obj("Glow", parent, parent.transform.position);
 		Kit.Add<Renderer>(go).enabled = false;
-		return Kit.Add<GlowScript>(go, g => { g.Styles = new[] { new GlowColor { style = CardTintStyle.None, color1 = Color.white, color2 = Color.white } }; g.enabled = running; });
+		return Kit.Add<GlowScript>(go, g => { g.Styles = GlowStyles(); g.enabled = running; });
+	}
+
+	static GlowColor[] GlowStyles() {
+		return new[] { new GlowColor { style = CardTintStyle.None, color1 = Color.white, color2 = Color.white } };
 	}
 
 	static ButtonScript ScrollButton(string name, Vector3 pos, GameObject target = null, string message = null) {
@@ -94,7 +98,7 @@ public static partial class Scenes
 	[Prefab("prefabs/board/CardGlow")]
 	static void CardGlow(GameObject root) {
 		Kit.Add<Renderer>(root);
-		Kit.Add<GlowScript>(root, g => g.Styles = new[] { new GlowColor { style = CardTintStyle.None, color1 = Color.white, color2 = Color.white } });
+		Kit.Add<GlowScript>(root, g => g.Styles = GlowStyles());
 	}
 
 	[Prefab("prefabs/board/Detonator")]

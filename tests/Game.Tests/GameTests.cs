@@ -1,0 +1,57 @@
+using System.Linq;
+using Xunit;
+
+// A game against the computer, as a player plays it from the main menu.
+public class GameTests
+{
+	[Theory]
+	[InlineData("Easy", "EasyAiBehavior")]
+	[InlineData("Medium", "MediumAiBehavior")]
+	[InlineData("Hard", "HardAiBehavior")]
+	public void GameAgainstTheComputerIsPlayedToItsEnd(string difficulty, string behavior) {
+		var shell = Harness.Start();
+		shell.Run("click Play vs. AI", "click " + difficulty, "click Start Game");
+		var game = AppUi.Find().game;
+		var ai = game.players.Single(p => p.IsAi);
+		Assert.Equal(behavior, ai.ai.GetType().Name);
+		// two rounds: the player plays and attacks, the computer answers
+		for (int round = 0; round < 2; round++) {
+			if (game.currentPlayer.IsAi) shell.Run("wait 30");
+			Assert.False(game.currentPlayer.IsAi);
+			int turn = game.Turn;
+			shell.Run("click Play All", "dbl OppPlayer", "click End Turn", "click OK");
+			shell.Run("wait 30");
+			Assert.True(game.Turn >= turn + 2);
+		}
+		Assert.True(game.purchasedCards.Any(c => c.owner == ai) || ai.authority < 50 || game.localPlayer.authority < 50);
+		ai.authority = 1;
+		game.SetCombat(game.localPlayer, 99);
+		foreach (var outpost in ai.mPermanents.Where(b => b.def.isOutpost).ToList()) AppUi.Find().CardDoubleClicked(outpost);
+		var screen = shell.Run("dbl OppPlayer");
+		Assert.Contains("You have won!", screen);
+		Assert.Equal(game.localPlayer, game.Winner);
+		Assert.False(SaveGameManager.HasSaveGame);
+		Assert.Contains("\"Start Game\"", shell.Run("click OK"));
+	}
+
+	[Fact]
+	public void LeftGameIsResumedFromTheMainMenu() {
+		var device = Harness.NewDevice();
+		var shell = Harness.Start(device);
+		shell.Run("click Play vs. AI", "click Start Game");
+		if (AppUi.Find().game.currentPlayer.IsAi) shell.Run("wait 30");
+		shell.Run("click Play All");
+		var before = Piles(AppUi.Find().game);
+		shell.Run("key Escape", "click Main Menu");
+		Assert.True(SaveGameManager.HasSaveGame);
+
+		shell = Harness.Start(device);
+		Assert.Contains("Resume your saved game?", shell.Run("click Play vs. AI"));
+		shell.Run("click Resume Game");
+		Assert.Equal(before, Piles(AppUi.Find().game));
+	}
+
+	static string Piles(GameState g) => string.Join("|", g.players.Select(p => $"{p.authority} {p.trade} {p.combat} " +
+		string.Join(",", p.hand.Concat(p.played).Concat(p.deck).Concat(p.discard).Select(c => c.CardId + c.def.name)))) +
+		string.Join(",", g.CenterRowCardList.Select(c => c.def.name)) + g.Turn;
+}
