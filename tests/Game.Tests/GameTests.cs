@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // A game against the computer, as a player plays it from the main menu.
@@ -16,18 +17,20 @@ public class GameTests
 		Assert.Equal(behavior, ai.ai.GetType().Name);
 		// two rounds: the player plays and attacks, the computer answers
 		for (int round = 0; round < 2; round++) {
-			if (game.currentPlayer.IsAi) shell.Run("wait 30");
-			Assert.False(game.currentPlayer.IsAi);
+			MyTurn(shell, game);
 			int turn = game.Turn;
 			shell.Run("click Play All", "dbl OppPlayer", "click End Turn", "click OK");
-			shell.Run("wait 30");
+			MyTurn(shell, game);
 			Assert.True(game.Turn >= turn + 2);
 		}
 		Assert.True(game.purchasedCards.Any(c => c.owner == ai) || ai.authority < 50 || game.localPlayer.authority < 50);
 		ai.authority = 1;
 		game.SetCombat(game.localPlayer, 99);
-		foreach (var outpost in ai.mPermanents.Where(b => b.def.isOutpost).ToList()) AppUi.Find().CardDoubleClicked(outpost);
-		var screen = shell.Run("dbl OppPlayer");
+		foreach (var outpost in ai.mPermanents.Where(b => b.def.isOutpost).ToList()) {
+			shell.Run("wait 1");
+			AppUi.Find().CardDoubleClicked(outpost);
+		}
+		var screen = shell.Run("wait 1", "dbl OppPlayer");
 		Assert.Contains("You have won!", screen);
 		Assert.Equal(game.localPlayer, game.Winner);
 		Assert.False(SaveGameManager.HasSaveGame);
@@ -39,7 +42,7 @@ public class GameTests
 		var device = Harness.NewDevice();
 		var shell = Harness.Start(device);
 		shell.Run("click Play vs. AI", "click Start Game");
-		if (AppUi.Find().game.currentPlayer.IsAi) shell.Run("wait 30");
+		MyTurn(shell, AppUi.Find().game);
 		shell.Run("click Play All");
 		var before = Piles(AppUi.Find().game);
 		shell.Run("key Escape", "click Main Menu");
@@ -49,6 +52,14 @@ public class GameTests
 		Assert.Contains("Resume your saved game?", shell.Run("click Play vs. AI"));
 		shell.Run("click Resume Game");
 		Assert.Equal(before, Piles(AppUi.Find().game));
+	}
+
+	// Waits out the computer's turn, then discards what it made the player discard, as a player taps a hand card and confirms.
+	static void MyTurn(Shell shell, GameState game) {
+		for (int i = 0; i < 20 && game.currentPlayer.IsAi; i++) shell.Run("wait 5");
+		Assert.False(game.currentPlayer.IsAi);
+		for (var screen = shell.Screen(); screen.Contains("\"Discard "); screen = shell.Run("click <color=lime>"))
+			shell.Run("obj #" + Regex.Match(screen, "obj \"CardFab : Hand -1\" hires/[^\n]*?#(\\d+)").Groups[1].Value);
 	}
 
 	static string Piles(GameState g) => string.Join("|", g.players.Select(p => $"{p.authority} {p.trade} {p.combat} " +
