@@ -169,7 +169,6 @@ public class Shell
 			if (c.Kind == "toggle") sb.Append(c.On ? " [x]" : " [ ]");
 			if (c.Texture != null) sb.Append(" <" + c.Texture + ">");
 			if (c.Texture == null || !string.IsNullOrEmpty(c.Text)) sb.Append(" \"" + c.Text + "\"");
-			if (Environment.GetEnvironmentVariable("SHOW_RECTS") != null) sb.Append($" {c.Rect.x:0},{c.Rect.y:0},{c.Rect.width:0},{c.Rect.height:0}");
 			sb.AppendLine();
 		}
 		foreach (var go in EngineHost.AllObjects.Where(g => g.activeInHierarchy)) {
