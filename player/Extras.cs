@@ -62,8 +62,8 @@ public static partial class Scenes
 		var root = s.gameObject;
 		Kit.Label(root, "Title", "Settings", 0.03f);
 		Kit.Gui<GuiToggle>(root, "Sound", 0.3f, 0.1f, 0.4f, 0.05f, t => { t.text = "Sound Effects"; t.target = SoundManager.Find(); t.targetProp = "SoundEffects"; });
-		PrefToggle(root, "Music", "starrealms.music", true, 0.16f, root, "MusicChanged");
-		PrefToggle(root, "Faster Animations", "starrealms.fasterAnim", false, 0.22f);
+		Kit.Gui<GuiToggle>(root, "Music", 0.3f, 0.16f, 0.4f, 0.05f, t => { t.text = "Music"; t.target = SoundManager.Find(); t.targetProp = "MusicEffects"; });
+		PrefToggle(root, "Faster Animations", AppUi.FasterAnimPref, false, 0.22f);
 		PrefToggle(root, "Disable Camera Rotation", "spacecamera.disablerotate", false, 0.28f);
 		Kit.Gui<SettingsQuality>(root, "Quality", 0.3f, 0.34f, 0.4f, 0.3f);
 		s.androidNotifButton = Kit.Button(root, "Notifications", root, "NotifSettings", "", 0.66f);

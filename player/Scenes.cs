@@ -58,8 +58,10 @@ public static partial class Scenes
 	static void Backdrop(GameObject root) {
 		root.tag = "GUI_Backdrop";
 		Kit.Add<GuiBackgroundImage>(root, b => { b.location = new Rect(0, 0, 1, 1); b.guiDepth = 100; });
-		Kit.Obj("BackdropCamera", root).tag = "MainCamera";
-		Kit.Add<Camera>(root.transform.GetChild(0).gameObject);
+		var cam = Kit.Obj("BackdropCamera", root);
+		cam.tag = "MainCamera";
+		Kit.Add<Camera>(cam);
+		Kit.Add<SpaceCameraRotateScript>(cam);
 	}
 
 	[Prefab("prefabs/OnlineIndicator")]
@@ -81,7 +83,7 @@ public static partial class Scenes
 	[Prefab("prefabs/SoundEffects")]
 	static void SoundEffects(GameObject root) {
 		Kit.Add<SoundManager>(root, s => {
-			s.Effects = new[] { "click", "acquire", "add-authority", "add-combat", "add-trade", "beep", "detonate", "victory", "your-turn" }.Select(n => new SoundEffect { name = n, clip = Resources.Load<AudioClip>("sound/" + n) }).ToArray();
+			s.Effects = new[] { "click", "acquire", "add-authority", "add-combat", "add-trade", "beep", "detonate", "victory", "your-turn", "music" }.Select(n => new SoundEffect { name = n, clip = Resources.Load<AudioClip>("sound/" + n) }).ToArray();
 			s.musicSource = Kit.Add<AudioSource>(Kit.Obj("Music", root));
 			s.narratorAudio = Kit.Add<AudioSource>(Kit.Obj("Narrator", root));
 			s.defaultMusic = "music";
@@ -90,9 +92,9 @@ public static partial class Scenes
 
 	[Prefab("prefabs/MsgBox")]
 	static void MsgBox(GameObject root) {
-		var box = Kit.Add<GuiBox>(root, b => { b.location = new Rect(0.25f, 0.3f, 0.5f, 0.4f); b.guiDepth = 0; });
+		Kit.Add<GuiBox>(root, b => { b.location = new Rect(0.25f, 0.3f, 0.5f, 0.4f); b.guiDepth = 0; });
 		var label = Kit.Gui<GuiLabel>(root, "Text", 0.05f, 0.1f, 0.9f, 0.6f, l => l.guiDepth = 0);
-		var script = Kit.Add<MsgBoxScript>(root, m => m.label = label);
+		Kit.Add<MsgBoxScript>(root, m => m.label = label);
 		Kit.Gui<GuiButton>(root, "OK", 0.4f, 0.8f, 0.2f, 0.15f, b => { b.text = "OK"; b.target = root; b.targetMessage = "Close"; b.guiDepth = 0; });
 	}
 

@@ -220,7 +220,7 @@ public class AdScript : MonoBehaviour
 
 	IEnumerator ParseAdData()
 	{
-    WWW adWww = Environment.GetEnvironmentVariable("AD_URL") != null ? new WWW(Environment.GetEnvironmentVariable("AD_URL")) : OnlineInfoManager.Instance.GetAdData();
+    WWW adWww = OnlineInfoManager.Instance.GetAdData();
     while(!adWww.isDone)
     {
       yield return null;

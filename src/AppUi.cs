@@ -783,8 +783,10 @@ public class AppUi : MonoBehaviour, IAppUi {
         yield return StartCoroutine(ReplayNetworkMessagesCoroutine(messages));
     }
 
+    public const string FasterAnimPref = "starrealms.fasterAnim";
+
     public bool IsFasterAnim {
-        get { return PlayerPrefs.GetInt("starrealms.fasterAnim") == 1; }
+        get { return PlayerPrefs.GetInt(FasterAnimPref) == 1; }
     }
 
     // Use this for initialization

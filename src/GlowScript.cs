@@ -19,7 +19,11 @@ public enum CardTintStyle
 	DarkGreen,
 	Red2,
 	Special,
-	Hover, Green2, BlueGreen, Bright, Dark
+	Hover,
+	Green2,
+	BlueGreen,
+	Bright,
+	Dark
 };
 
 [System.Serializable]

@@ -485,7 +485,7 @@ public class OnlineInfoManager : MonoBehaviour {
 	
 	public WWW GetAdData()
 	{
-		WWW www = new WWW("https://www.cardgame.example/ad.xml?t="+Timestamp);
+		WWW www = new WWW((System.Environment.GetEnvironmentVariable("AD_URL") ?? "https://www.cardgame.example/ad.xml")+"?t="+Timestamp);
 		return www;
 	}
 

@@ -1,6 +1,5 @@
 // Stand-in for the game's web server (not available here): plain HTTP on 127.0.0.1, accounts seeded from a file,
 // games, profiles, leaderboard and sync blobs kept in memory; it never unlocks a purchase or licence.
-using System.IO.Compression;
 using System.Text;
 using System.Xml.Linq;
 
@@ -78,7 +77,8 @@ class GameServer
 	static readonly HashSet<string> NeedLogin = new() { "/change_password", "/games/list", "/games/start_game", "/games/start_challenge",
 		"/games/accept_challenge", "/games/reject_challenge", "/games/update", "/games/choose_avatar", "/games/achieve_avatar",
 		"/load_singledat", "/save_singledat" };
-	static readonly byte[] Png = BlankPng(256, 64);
+	// A blank 256 x 64 ad image: the PNG signature and header, all that the game reads of it.
+	static readonly byte[] Png = [137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 1, 0, 0, 0, 0, 64, 8, 2, 0, 0, 0];
 
 	readonly List<User> users = new();
 	readonly Dictionary<string, User> tokens = new();
@@ -259,38 +259,5 @@ class GameServer
 		foreach (var g in games.Where(g => (g.Status == "waitstart" || g.Status == "inprogress")
 			&& now - g.Last > (g.TurnTime == 1 ? TimeSpan.FromHours(48) : TimeSpan.FromMinutes(3))).ToList())
 			End(g, 3 - g.Cur, "timeout");
-	}
-
-	static byte[] BlankPng(int w, int h)
-	{
-		var rows = new byte[(w * 3 + 1) * h];
-		for (int i = 0; i < rows.Length; i++) rows[i] = (byte)(i % (w * 3 + 1) == 0 ? 0 : 255);
-		var z = new MemoryStream();
-		using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(rows);
-		var png = new MemoryStream();
-		png.Write([137, 80, 78, 71, 13, 10, 26, 10]);
-		void Chunk(string type, byte[] data)
-		{
-			byte[] td = [.. Encoding.ASCII.GetBytes(type), .. data];
-			png.Write(BigEndian(data.Length));
-			png.Write(td);
-			png.Write(BigEndian((int)Crc(td)));
-		}
-		Chunk("IHDR", [.. BigEndian(w), .. BigEndian(h), 8, 2, 0, 0, 0]);
-		Chunk("IDAT", z.ToArray());
-		Chunk("IEND", []);
-		return png.ToArray();
-	}
-
-	static byte[] BigEndian(int v) => [(byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v];
-
-	static uint Crc(byte[] data)
-	{
-		uint c = 0xFFFFFFFF;
-		foreach (var b in data) {
-			c ^= b;
-			for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
-		}
-		return ~c;
 	}
 }

@@ -34,12 +34,8 @@ namespace UnityEngine
 		public static bool Busy => pendingLoads.Count > 0 || WWW.Pending > 0;
 		public static IEnumerable<GameObject> AllObjects => objects.Where(g => !g.IsDestroyed).ToArray();
 
-		public static string ResourcesPath
-		{
-			get => resourcesPath ??= Environment.GetEnvironmentVariable("RESOURCES_PATH") ?? FindResources(AppContext.BaseDirectory)
-				?? FindResources(Directory.GetCurrentDirectory()) ?? Path.Combine("Assets", "Resources");
-			set => resourcesPath = value;
-		}
+		public static string ResourcesPath => resourcesPath ??= FindResources(AppContext.BaseDirectory)
+			?? FindResources(Directory.GetCurrentDirectory()) ?? Path.Combine("Assets", "Resources");
 
 		static string FindResources(string from)
 		{

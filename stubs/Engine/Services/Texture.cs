@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Texture and Texture2D (engine not available here): sizes and a pixel array; LoadImage reads the size from a PNG or JPEG header.
+// Stand-in for UnityEngine's Texture and Texture2D (engine not available here): sizes and a pixel array; LoadImage reads the size from a PNG header.
 namespace UnityEngine
 {
     public enum TextureFormat { ARGB32 = 5 }
@@ -62,25 +62,11 @@ namespace UnityEngine
             w = h = 0;
             if (d == null || d.Length < 24)
                 return false;
-            if (d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G')
-            {
-                w = BigEndian(d, 16, 4);
-                h = BigEndian(d, 20, 4);
-                return true;
-            }
-            if (d[0] != 0xFF || d[1] != 0xD8)
+            if (d[0] != 0x89 || d[1] != 'P' || d[2] != 'N' || d[3] != 'G')
                 return false;
-            for (int i = 2; i + 9 < d.Length && d[i] == 0xFF; i += 2 + BigEndian(d, i + 2, 2))
-            {
-                int marker = d[i + 1];
-                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                {
-                    h = BigEndian(d, i + 5, 2);
-                    w = BigEndian(d, i + 7, 2);
-                    return true;
-                }
-            }
-            return false;
+            w = BigEndian(d, 16, 4);
+            h = BigEndian(d, 20, 4);
+            return true;
         }
     }
 }
