@@ -28,6 +28,10 @@ public static partial class Scenes
 	[Scene("CardGallery")]
 	static void CardGallery() {
 		var root = Kit.Obj("CardGallery");
+		var cam = Kit.Obj("Main Camera", null, new Vector3(0, 20, 0));
+		cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+		cam.tag = "MainCamera";
+		Kit.Add<Camera>(cam);
 		var zoom = Kit.Obj("Zoom", root);
 		Kit.Add<ZoomCardScript2>(zoom, z => {
 			z.cardPrefab = Kit.Asset("prefabs/gallery/Card");

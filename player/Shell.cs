@@ -149,6 +149,7 @@ public class Shell
 
 	// NAME, or #N for the object listed with #N (objects that share a name).
 	static GameObject FindObject(string name) {
+		name = name.Trim('"');
 		var all = Clickables();
 		int n;
 		if (name.StartsWith("#") && int.TryParse(name.Substring(1), out n)) return n < all.Count ? all[n] : null;
