@@ -11,10 +11,13 @@ using UnityEngine;
 public class Shell
 {
 	const int Fps = 30;
-	public float SettleSeconds = 1.5f;
-	public float MaxSeconds = 120f;
+	const float SettleSeconds = 1.5f;
+	const float MaxSeconds = 120f;
+	// what the game flashed on the screen since the last command
+	readonly List<string> flashes = new List<string>();
 
 	public void Start() {
+		ScoreFlash.Pushed = flashes.Add;
 		Scenes.RegisterAll();
 		Application.LoadLevel("Start");
 		Settle();
@@ -25,8 +28,9 @@ public class Shell
 		if (line.Length == 0 || line.StartsWith("#")) return null;
 		var parts = line.Split(new[] { ' ' }, 2);
 		string cmd = parts[0].ToLowerInvariant(), arg = parts.Length > 1 ? parts[1].Trim() : "";
+		if (cmd == "screen") return Screen();
+		flashes.Clear();
 		switch (cmd) {
-		case "screen": return Screen();
 		case "quit": EngineHost.QuitRequested = true; return null;
 		case "click": {
 			Frames(1);
@@ -177,7 +181,10 @@ public class Shell
 			if (tm != null && !string.IsNullOrEmpty(tm.text)) sb.AppendLine("text " + go.name + ": \"" + tm.text + "\"");
 			var ut = go.GetComponent<UnityEngine.UI.Text>();
 			if (ut != null && ut.enabled && !string.IsNullOrEmpty(ut.text)) sb.AppendLine("text " + go.name + ": \"" + ut.text + "\"");
+			var ri = go.GetComponent<UnityEngine.UI.RawImage>();
+			if (ri != null && ri.enabled) sb.AppendLine("image " + go.name);
 		}
+		foreach (var f in flashes) sb.AppendLine("flash \"" + f + "\"");
 		var objs = Clickables();
 		for (int i = 0; i < objs.Count; i++) {
 			var go = objs[i];

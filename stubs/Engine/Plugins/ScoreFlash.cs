@@ -1,4 +1,6 @@
-// Stand-in for the ScoreFlash plug-in: each pushed message is drawn as a GUI label for two seconds (at its world point or mid-screen).
+// Stand-in for the ScoreFlash plug-in: each pushed message is drawn as a GUI label for two seconds (at its world point or mid-screen)
+// and handed to Pushed, so that a host that looks later still sees it.
+using System;
 using System.Collections.Generic;
 using NarayanaGames.ScoreFlashComponent;
 using UnityEngine;
@@ -16,6 +18,7 @@ namespace NarayanaGames.ScoreFlashComponent
 
 public class ScoreFlash : MonoBehaviour
 {
+    public static Action<string> Pushed;
     readonly List<ScoreMessage> messages = new List<ScoreMessage>();
 
     public ScoreMessage PushLocal(object msg, GUIStyle style) => Push(msg, style, new Vector2(Screen.width / 2f, Screen.height / 3f));
@@ -33,6 +36,7 @@ public class ScoreFlash : MonoBehaviour
     {
         var m = new ScoreMessage { text = msg + "", style = style, rect = new Rect(centre.x - 150, centre.y - 20, 300, 40), until = Time.time + 2 };
         messages.Add(m);
+        Pushed?.Invoke(m.text);
         return m;
     }
 
