@@ -115,19 +115,19 @@ public class Shell
 		for (int i = 0; i < n && !EngineHost.QuitRequested; i++) EngineHost.Frame();
 	}
 
-	// Runs frames until no request or load is pending and the game waits for the player.
+	// Runs frames until no request or load is pending and the game waits for the player. Frames spent waiting on a
+	// request don't count against the limit: the request ends by itself, answered, refused or timed out.
 	public void Settle() {
 		Frames((int)(SettleSeconds * Fps));
-		var deadline = DateTime.Now.AddSeconds(20);
-		int simFrames = 0, idle = 0;
-		while (!EngineHost.QuitRequested && simFrames < MaxSeconds * Fps && DateTime.Now < deadline) {
+		int gameFrames = 0, idle = 0;
+		while (!EngineHost.QuitRequested && gameFrames < MaxSeconds * Fps) {
 			bool busy = EngineHost.Busy;
 			// idle for a second: a finished request may still lead to a load or another request
 			if (busy || Scenes.GameBusy()) idle = 0;
 			else if (++idle > Fps) break;
 			if (busy) Thread.Sleep(2);
+			else gameFrames++;
 			EngineHost.Frame();
-			simFrames++;
 		}
 		Frames(3);
 	}

@@ -15,7 +15,7 @@ namespace UnityEngine
 		public string Kind, Text, Texture;
 		public bool On;
 		public Rect Rect;
-		internal int Seq, Depth;
+		internal int Depth;
 	}
 
 	public static class GuiFrame
@@ -24,20 +24,20 @@ namespace UnityEngine
 		public static int Click = -1, TypeIndex = -1;
 		public static string TypeText;
 		static List<GuiControl> frame = new List<GuiControl>();
-		static int clickSeq = -1, typeSeq = -1;
+		static GuiControl clickOn, typeOn;
 
 		public static void Begin()
 		{
 			frame = new List<GuiControl>();
-			clickSeq = Seq(Click);
-			typeSeq = Seq(TypeIndex);
+			clickOn = At(Click);
+			typeOn = At(TypeIndex);
 			GUI.matrix = Matrix4x4.identity;
 			GUI.color = GUI.backgroundColor = GUI.contentColor = Color.white;
 			GUI.depth = 0;
 			Event.current = new Event { type = InputFrame.key.HasValue ? EventType.KeyDown : EventType.Repaint, keyCode = InputFrame.key ?? KeyCode.None };
 		}
 
-		static int Seq(int index) => index >= 0 && index < Controls.Count ? Controls[index].Seq : -1;
+		static GuiControl At(int index) => index >= 0 && index < Controls.Count ? Controls[index] : null;
 
 		public static void End()
 		{
@@ -50,14 +50,23 @@ namespace UnityEngine
 
 		internal static GuiControl Add(string kind, Rect? r, string text, Texture tex, GUIStyle style)
 		{
-			var c = new GuiControl { Kind = kind, Text = text, Seq = frame.Count, Depth = GUI.depth, Rect = r.HasValue ? ToScreen(r.Value) : default };
+			var c = new GuiControl { Kind = kind, Text = text, Depth = GUI.depth, Rect = r.HasValue ? ToScreen(r.Value) : default };
 			c.Texture = tex is not null ? tex.name : style?.normal?.background?.name;
 			frame.Add(c);
 			return c;
 		}
 
-		internal static bool Clicked(GuiControl c) => c.Seq == clickSeq;
-		internal static bool Typed(GuiControl c) => c.Seq == typeSeq && TypeText != null;
+		// A tap lands on the control the host chose in the last frame, wherever it is drawn in this one (a field's text is its own).
+		static bool Hit(ref GuiControl on, GuiControl c)
+		{
+			if (on == null || on.Kind != c.Kind || !on.Rect.Equals(c.Rect) || on.Texture != c.Texture || c.Kind != "field" && on.Text != c.Text)
+				return false;
+			on = null;
+			return true;
+		}
+
+		internal static bool Clicked(GuiControl c) => Hit(ref clickOn, c);
+		internal static bool Typed(GuiControl c) => TypeText != null && Hit(ref typeOn, c);
 
 		static Rect ToScreen(Rect r)
 		{
