@@ -37,26 +37,9 @@ public class CampaignTests
 		return Go("dbl OppPlayer");
 	}
 
-	void Dbl(GameCard gc) {
-		Go("wait 0.5");
-		ui.CardDoubleClicked(gc);
-		Go("wait 0.5");
-	}
-
 	void EndTurn() {
 		game.EndTurn();
 		Go("wait 0.5");
-	}
-
-	void Play(GameCard gc, PlayCardMode mode = PlayCardMode.Play) {
-		ui.PlayCard(gc, mode);
-		Go("wait 0.5");
-	}
-
-	GameCard Give(string name) {
-		game.CreateCardIntoGame(name, me, me.hand, CardLoc.Hand);
-		Go("wait 0.5");
-		return me.hand.Last();
 	}
 
 	[Fact]
@@ -160,7 +143,7 @@ public class CampaignTests
 		var gambit = me.mPermanents.Single();
 		Assert.Equal(("Political Maneuver", CardLoc.Base), (gambit.def.name, gambit.loc));
 		int trade = me.trade;
-		Play(gambit, PlayCardMode.Scrap);
+		shell.Play(gambit, PlayCardMode.Scrap);
 		Assert.Equal(trade + 2, me.trade);
 		Assert.Equal(CardLoc.Null, gambit.loc);
 		Assert.Equal(game.Turn, game.turnThatPlayedGambit);
@@ -177,11 +160,11 @@ public class CampaignTests
 		bool hard = level.EndsWith("-hard");
 		switch (level.Split('-')[0]) {
 		case "level12": // Boomtown: a Scout gives 2 trade
-			Play(me.hand.First(c => c.def.name == "Scout"));
+			shell.Play(me.hand.First(c => c.def.name == "Scout"));
 			Assert.Equal(2, me.trade);
 			break;
 		case "level25": // challenge mode: destroying a base becomes 3 combat
-			Play(Give("Missile Mech"));
+			shell.Play(shell.Give(me, "Missile Mech"));
 			Assert.Equal(9, me.combat);
 			break;
 		case "level20": { // the cheapest ship in the trade row is smuggled at the end of a turn
@@ -193,14 +176,14 @@ public class CampaignTests
 		case "level26": { // acquired cards go to the hand
 			game.SetTrade(me, 20);
 			var card = game.centerRow[0];
-			Dbl(card);
+			shell.Dbl(card);
 			Assert.Contains(card, me.hand);
 			break;
 		}
 		case "level31": { // scrapped cards go to the opponent's discard pile
-			var explorer = Give("Explorer");
-			Play(explorer);
-			Play(explorer, PlayCardMode.Scrap);
+			var explorer = shell.Give(me, "Explorer");
+			shell.Play(explorer);
+			shell.Play(explorer, PlayCardMode.Scrap);
 			Assert.Contains(explorer, opp.discard);
 			break;
 		}
@@ -213,7 +196,7 @@ public class CampaignTests
 			game.CreateCardIntoGame("Trade Bot", null, game.mainDeck, CardLoc.MainDeck); // the next card into the row
 			var bot = game.mainDeck.Last();
 			game.SetTrade(me, 10);
-			Dbl(game.CenterRowCardList.First(c => c.def.faction != "Machine Cult"));
+			shell.Dbl(game.CenterRowCardList.First(c => c.def.faction != "Machine Cult"));
 			Assert.Equal((CardLoc.CenterRow, 0), (bot.loc, bot.def.tradeCost));
 			break;
 		}
@@ -224,7 +207,8 @@ public class CampaignTests
 		case "level3": // surviving to turn 20 (40 in hard mode) wins
 			game.Turn = 20;
 			EndTurn();
-			Assert.Equal(hard ? null : me, game.Winner);
+			if (hard) Assert.NotSame(me, game.Winner); // the swarm, drawing a card a turn, may win its next turn
+			else Assert.Same(me, game.Winner);
 			break;
 		case "kingsbounty": // at its turn's end the hunters draw 4 and a card costing 1 (2 in hard mode) joins them
 			EndTurn();

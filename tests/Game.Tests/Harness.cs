@@ -78,6 +78,25 @@ public static class Harness
 
 	public static string ConnectString => "http://127.0.0.1:" + serverPort;
 
+	// A card made into a player's hand (or bases) as the game makes one.
+	public static GameCard Give(this Shell shell, GamePlayer p, string name, CardLoc loc = CardLoc.Hand) {
+		var pile = loc == CardLoc.Base ? p.mPermanents : p.hand;
+		AppUi.Find().game.CreateCardIntoGame(name, p, pile, loc);
+		shell.Run("wait 0.5");
+		return pile.Last();
+	}
+
+	public static void Play(this Shell shell, GameCard gc, PlayCardMode mode = PlayCardMode.Play) {
+		AppUi.Find().PlayCard(gc, mode);
+		shell.Run("wait 0.5");
+	}
+
+	public static void Dbl(this Shell shell, GameCard gc) {
+		shell.Run("wait 0.5");
+		AppUi.Find().CardDoubleClicked(gc);
+		shell.Run("wait 0.5");
+	}
+
 	// Runs the typed commands in order and returns the last screen.
 	public static string Run(this Shell shell, params string[] commands) {
 		string screen = null;

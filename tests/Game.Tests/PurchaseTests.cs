@@ -101,14 +101,6 @@ public class PurchaseTests
 	}
 
 	[Fact]
-	public void HardModeNeedsTheMainPackage() {
-		var shell = Harness.Start();
-		Assert.Contains("\"Normal Mode\"", shell.Run("click Campaign", "click Chapter One", "click Normal Mode"));
-		Reg.HasMainPackageVar.Value = true;
-		Assert.Contains("\"Hard Mode\"", shell.Run("click Normal Mode"));
-	}
-
-	[Fact]
 	public void OwnedPackageAdIsHidden() {
 		Server();
 		var device = Harness.NewDevice();

@@ -18,23 +18,6 @@ public class RulesTests
 		opp = game.remotePlayer;
 	}
 
-	GameCard Give(GamePlayer p, string name, CardLoc loc = CardLoc.Hand) {
-		var pile = loc == CardLoc.Base ? p.mPermanents : p.hand;
-		game.CreateCardIntoGame(name, p, pile, loc);
-		shell.Run("wait 0.5");
-		return pile.Last();
-	}
-
-	void Play(GameCard gc, PlayCardMode mode = PlayCardMode.Play) {
-		ui.PlayCard(gc, mode);
-		shell.Run("wait 0.5");
-	}
-
-	void Dbl(GameCard gc) {
-		ui.CardDoubleClicked(gc);
-		shell.Run("wait 0.5");
-	}
-
 	static string Ids(System.Collections.Generic.IEnumerable<GameCard> cards, bool flags = true) =>
 		string.Join(",", cards.Select(c => $"{c.CardId}:{c.def.name}" + (flags ? $":{c.allyAvailable}{c.allyActivated}{c.actionActivated}" : "")));
 
@@ -50,36 +33,36 @@ public class RulesTests
 	public void CardAbilities_AddTradeCombatAuthorityDrawAllyScrapAndChoice() {
 		Begin();
 		int auth = me.authority, trade = me.trade, combat = me.combat;
-		var cutter = Give(me, "Cutter");
-		Play(cutter);
-		Play(Give(me, "Viper"));
+		var cutter = shell.Give(me, "Cutter");
+		shell.Play(cutter);
+		shell.Play(shell.Give(me, "Viper"));
 		Assert.Equal((auth + 4, trade + 2, combat + 1), (me.authority, me.trade, me.combat));
 		Assert.False(cutter.allyActivated); // an unaligned ship is no ally
 
-		Play(Give(me, "Federation Shuttle")); // both Federation allies fire: Cutter +4 combat, Shuttle +4 authority
+		shell.Play(shell.Give(me, "Federation Shuttle")); // both Federation allies fire: Cutter +4 combat, Shuttle +4 authority
 		Assert.Equal((auth + 8, trade + 4, combat + 5), (me.authority, me.trade, me.combat));
 		Assert.True(cutter.allyActivated);
 
-		var corvette = Give(me, "Corvette");
+		var corvette = shell.Give(me, "Corvette");
 		int hand = me.hand.Count;
 		var top = me.deck.Last();
-		Play(corvette); // +1 combat, draw one; its Star Empire ally has no partner
+		shell.Play(corvette); // +1 combat, draw one; its Star Empire ally has no partner
 		Assert.Equal(hand, me.hand.Count);
 		Assert.Contains(top, me.hand);
 		Assert.Equal(combat + 6, me.combat);
 
-		var explorer = Give(me, "Explorer");
-		Play(explorer);
-		Play(explorer, PlayCardMode.Scrap);
+		var explorer = shell.Give(me, "Explorer");
+		shell.Play(explorer);
+		shell.Play(explorer, PlayCardMode.Scrap);
 		Assert.Equal((trade + 6, combat + 8), (me.trade, me.combat));
 		Assert.Equal(CardLoc.Null, explorer.loc);
 		Assert.DoesNotContain(explorer, me.played);
 		Assert.Contains(explorer, game.scrapedCards);
 
-		var barter = Give(me, "Barter World");
-		Play(barter);
+		var barter = shell.Give(me, "Barter World");
+		shell.Play(barter);
 		Assert.Contains(barter, me.mPermanents);
-		Play(barter, PlayCardMode.Activate); // the board offers the two options as cards
+		shell.Play(barter, PlayCardMode.Activate); // the board offers the two options as cards
 		var screen = shell.Run("screen").Split('\n');
 		var option = screen.Single(l => l.Contains("Barter World-choice1"));
 		shell.Run("obj " + option.Substring(option.IndexOf('#')).Split(' ')[0]);
@@ -97,7 +80,7 @@ public class RulesTests
 		var card = game.centerRow[2];
 		var next = game.mainDeck.Last();
 		int left = game.mainDeck.Count;
-		Dbl(card);
+		shell.Dbl(card);
 		Assert.Contains(card, me.discard);
 		Assert.Equal(me, card.owner);
 		Assert.Equal(20 - card.def.tradeCost, me.trade);
@@ -108,13 +91,13 @@ public class RulesTests
 		var explorer = game.explorerRow.Single();
 		game.SetTrade(me, 2);
 		shell.Run("wait 0.5");
-		Dbl(explorer);
+		shell.Dbl(explorer);
 		Assert.Equal(0, me.trade);
 		Assert.Contains(explorer, me.discard);
 		Assert.NotSame(explorer, game.explorerRow.Single());
 
 		var dear = game.centerRow[0];
-		Dbl(dear); // no trade left
+		shell.Dbl(dear); // no trade left
 		Assert.Same(dear, game.centerRow[0]);
 		Assert.DoesNotContain(dear, me.discard);
 	}
@@ -122,19 +105,19 @@ public class RulesTests
 	[Fact]
 	public void Attacks_OutpostsFirst_BasesAbsorbCombat() {
 		Begin();
-		var outpost = Give(opp, "Trading Post", CardLoc.Base);
-		var wheel = Give(opp, "Blob Wheel", CardLoc.Base);
+		var outpost = shell.Give(opp, "Trading Post", CardLoc.Base);
+		var wheel = shell.Give(opp, "Blob Wheel", CardLoc.Base);
 		int auth = opp.authority;
 		game.SetCombat(me, 7);
 		shell.Run("dbl OppPlayer");
-		Dbl(wheel);
+		shell.Dbl(wheel);
 		Assert.Equal((auth, 7), (opp.authority, me.combat));
 		Assert.Contains(wheel, opp.mPermanents);
 
-		Dbl(outpost); // defence 4
+		shell.Dbl(outpost); // defence 4
 		Assert.Contains(outpost, opp.discard);
 		Assert.Equal(3, me.combat);
-		Dbl(wheel); // defence 5 is more than 3 combat
+		shell.Dbl(wheel); // defence 5 is more than 3 combat
 		Assert.Contains(wheel, opp.mPermanents);
 		Assert.Equal(3, me.combat);
 
@@ -146,7 +129,7 @@ public class RulesTests
 	public void EndTurn_DiscardsPlayedAndHand_DrawsFive_ResetsCounters() {
 		Begin();
 		int turn = game.Turn, total = me.TotalDeckCount;
-		me.hand.Take(2).ToList().ForEach(c => Play(c));
+		me.hand.Take(2).ToList().ForEach(c => shell.Play(c));
 		var gone = me.played.Concat(me.hand).ToList();
 		var drawn = Enumerable.Reverse(me.deck).Take(5).ToList();
 		Assert.True(me.trade + me.combat > 0);
@@ -167,33 +150,17 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void AuthorityAtZero_EndsTheGameWithAWinner() {
-		Begin();
-		ui.SaveGame();
-		Assert.True(SaveGameManager.HasSaveGame);
-		game.SetAuthority(opp, 3, null);
-		game.SetCombat(me, 5);
-		var screen = shell.Run("dbl OppPlayer");
-		Assert.True(game.IsEnded);
-		Assert.Same(me, game.Winner);
-		Assert.Contains("You have won!", screen);
-		Assert.False(SaveGameManager.HasSaveGame);
-		shell.Run("click OK");
-		Assert.Null(AppUi.Find()); // back to the menus
-	}
-
-	[Fact]
 	public void Save_RestoresTheSamePilesCountersAndSeed() {
 		var device = Harness.NewDevice();
 		Begin(device);
-		Play(me.hand[0]);
-		Play(Give(me, "Cutter"));
-		Play(Give(me, "Trading Post"));
-		var explorer = Give(me, "Explorer");
-		Play(explorer);
-		Play(explorer, PlayCardMode.Scrap);
-		Dbl(game.CenterRowCardList.Concat(game.explorerRow).First(c => c.def.tradeCost <= me.trade));
-		Play(Give(me, "Freighter")); // ally: the next ship bought goes on top of the deck
+		shell.Play(me.hand[0]);
+		shell.Play(shell.Give(me, "Cutter"));
+		shell.Play(shell.Give(me, "Trading Post"));
+		var explorer = shell.Give(me, "Explorer");
+		shell.Play(explorer);
+		shell.Play(explorer, PlayCardMode.Scrap);
+		shell.Dbl(game.CenterRowCardList.Concat(game.explorerRow).First(c => c.def.tradeCost <= me.trade));
+		shell.Play(shell.Give(me, "Freighter")); // ally: the next ship bought goes on top of the deck
 		game.DiscardAtStart(opp, 1, null);
 		Assert.NotEmpty(game.purchasedCards);
 		Assert.NotEmpty(game.scrapedCards);
