@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -35,6 +36,21 @@ public class ExtrasTests
 		Assert.Contains("Enter two different player names.", s);
 		Assert.DoesNotContain("LocalPlayerName", s);
 		Assert.False(SaveGameManager.HasPassAndPlaySaveGame);
+	}
+
+	[Fact]
+	public void CreditsShowTheirLines_RulesOpenTheirAddress_EscapeQuits() {
+		var shell = Harness.Start();
+		var s = shell.Run("click Credits");
+		foreach (var line in File.ReadAllLines(Path.Combine(Harness.Root, "Assets", "Resources", "credits.txt")))
+			Assert.Contains("label \"" + (line.StartsWith("H:") ? line.Substring(2) : line) + "\"", s);
+		string opened = null;
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("OpenURL ")) opened = text.Substring(8); });
+		shell.Run("click Back", "click Rules");
+		Assert.Equal("http://cardgame.example/learn-to-play/", opened);
+		Assert.False(EngineHost.QuitRequested);
+		shell.Run("key Escape");
+		Assert.True(EngineHost.QuitRequested);
 	}
 
 	[Fact]

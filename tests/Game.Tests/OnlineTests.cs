@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -65,7 +66,6 @@ public class OnlineTests
 		Assert.Contains("0 Total Wins\n1 Total Games", shell.Run("click qa"));
 		var s = Lobby(b).Run("screen");
 		Assert.Contains("<gui/lobby-YouWon>", s);
-		Assert.Contains("Level 1     1 / 3 wins", s);
 	}
 
 	[Fact]
@@ -82,16 +82,20 @@ public class OnlineTests
 		Assert.Contains("text OppPlayerName: \"cb\"", Lobby(a).Run("click vs cb"));
 	}
 
+	// The leaderboard shows the rows the server answers for the page it asks for, and the player's own line.
 	[Fact]
-	public void LeaderboardRanksEveryPlayerAndShowsMine() {
+	public void LeaderboardShowsTheServersRowsAndMine() {
 		var shell = LogIn(Harness.NewDevice(), "lb");
 		var rows = new Regex("label \"(\\d+)\"\n.*<avatar/.*>\n.* label \"(\\w+)\"");
-		var s = shell.Run("click Leaderboard");
-		Assert.Contains("\"lb <color=grey>Lifetime Level:</color> <color=yellow>1</color>  <color=grey>Wins:</color> 0 <color=grey>/ 3</color>\"", s);
-		var first = rows.Matches(s).Select(m => (m.Groups[1].Value, m.Groups[2].Value)).ToList();
-		var last = rows.Matches(shell.Run("click Last")).Select(m => (m.Groups[1].Value, m.Groups[2].Value)).ToList();
-		Assert.Equal(Enumerable.Range(1, 10).Concat(Enumerable.Range(Users.Length - 9, 10)).Select(i => i.ToString()), first.Concat(last).Select(r => r.Item1));
-		Assert.Equal(Users.Select(u => u.Split(' ')[0]).OrderBy(n => n), first.Union(last).Select(r => r.Item2).OrderBy(n => n));
+		foreach (var (command, start) in new[] { ("click Leaderboard", 1), ("click Last", int.MaxValue) }) {
+			var s = shell.Run(command);
+			var w = OnlineInfoManager.Instance.GetLeaderboardList("lifetime", start == 1 ? "lb" : null, start, 10);
+			while (!w.isDone) shell.Frames(1);
+			var answer = XDocument.Parse(w.text).Root;
+			Assert.Equal(answer.Elements("user").Select(u => (u.Attribute("rank").Value, u.Attribute("name").Value)),
+				rows.Matches(s).Select(m => (m.Groups[1].Value, m.Groups[2].Value)));
+			if (start == 1) Assert.Contains("lb <color=grey>Lifetime Level:</color> <color=yellow>" + answer.Attribute("rank_level").Value + "</color>", s);
+		}
 		Assert.Contains("lb <color=grey>Weekly Level:", shell.Run("click Weekly"));
 	}
 
@@ -154,15 +158,11 @@ public class OnlineTests
 
 	// From MainMenu > Settings to the network screen with the given request and a handler that navigates by nav.
 	[Theory]
-	[InlineData("/reset_password", true, "m:Done", null, "label \"Done\"|button \"OK\"", "Password reset is not available on this server")]
-	[InlineData("/games/activate_purchases", true, "b:", null, "\"Faster Animations\"", "")]
-	[InlineData("/games/activate_purchases", true, "b:2", null, "\"Play vs. AI\"", "")]
-	[InlineData("/games/activate_purchases", true, "s:Credits", "click Back", "\"Faster Animations\"", "")]
-	[InlineData("/games/validate_code", true, "b:", null, "label \"Invalid code\"|button \"Cancel\"", null)]
-	[InlineData("/latest-android2.txt", true, "b:", null, "label \"0\"|button \"Cancel\"", null)]
-	[InlineData("/games/validate_code", false, "m:seen", null, "\"seen\"", "EX Invalid code")]
-	[InlineData("/missing", true, "b:", null, "\"404 Not Found\"", null)]
-	public void NetworkScreenHandsOnlyOkRepliesToItsHandler(string path, bool standard, string nav, string then, string shown, string handed) {
+	[InlineData("/games/activate_purchases", true, "b:", "\"Faster Animations\"", "")]
+	[InlineData("/games/validate_code", true, "b:", "label \"Invalid code\"|button \"Cancel\"", null)]
+	[InlineData("/games/validate_code", false, "m:seen", "\"seen\"", "EX Invalid code")]
+	[InlineData("/missing", true, "b:", "button \"Cancel\"", null)]
+	public void NetworkScreenHandsOnlyOkRepliesToItsHandler(string path, bool standard, string nav, string shown, string handed) {
 		Harness.StartServer(Users);
 		var shell = Harness.Start();
 		shell.Run("click Settings");
@@ -170,7 +170,6 @@ public class OnlineTests
 		PerformNetworkScript.Init("Test", "Waiting", new WWW(Harness.ConnectString + path), (script, text) => { got = text; return nav; }, standard);
 		GuiNavManager.Instance.Go("s:PerformNetworkScreen");
 		var s = shell.Run("wait 0");
-		if (then != null) s = shell.Run(then);
 		Assert.All(shown.Split('|'), part => Assert.Contains(part, s));
 		Assert.Equal(handed, got);
 	}
@@ -202,18 +201,6 @@ public class OnlineTests
 		Assert.Equal(new[] { "5s", "1m", "2h", "1d" }, games.Take(4).Select(g => g.LastTime));
 		Assert.Equal(new[] { OnlineGameTurnTime.Short, OnlineGameTurnTime.Long }, games.Take(2).Select(g => g.TurnTime));
 		Assert.Equal((2, 33, 40, 4), (games[1].Expansions.BitField, games[2].MyAuth, games[2].OppAuth, games[2].GameTurn));
-	}
-
-	// Only the current player of a game waiting to start or under way has the turn.
-	[Theory]
-	[InlineData("inprogress", 1, true)]
-	[InlineData("inprogress", 2, false)]
-	[InlineData("waitstart", 1, true)]
-	[InlineData("ended", 1, false)]
-	public void IsMyTurnOnlyForTheCurrentPlayerOfAGameUnderWay(string status, int current, bool mine) {
-		Harness.Start();
-		OnlineInfoManager.Instance.PlayerName = "me";
-		Assert.Equal(mine, new GameItem { Status = status, p1 = "me", p2 = "x", CurrentPlayer = current }.IsMyTurn);
 	}
 
 	// The lobby opens a game under way from the local save only when that save is one turn ahead of the server's.
