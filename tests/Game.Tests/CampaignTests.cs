@@ -7,14 +7,12 @@ using Xunit;
 public class CampaignTests
 {
 	Shell shell;
-	AppUi ui;
 	GameState game;
 	GamePlayer me, opp;
 
 	string Go(params string[] commands) {
 		var screen = shell.Run(commands);
-		ui = AppUi.Find();
-		game = ui?.game;
+		game = AppUi.Find()?.game;
 		me = game?.localPlayer;
 		opp = game?.remotePlayer;
 		return screen;
