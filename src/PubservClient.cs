@@ -1,8 +1,8 @@
 /*
  * Keeps a background connection to the notice server and turns each received line into a queued
  * PubservMessage. MainLoop sends the email as the first line, reads lines until the stream ends or
- * fails, and then reconnects. HandleLine runs on that thread and ReadNext on the caller's thread,
- * so both take lock(this) on the shared queue.
+ * fails, and then reconnects, until Disconnect is called. HandleLine runs on that thread and ReadNext
+ * on the caller's thread, so both take lock(this) on the shared queue.
  */
 using UnityEngine;
 using System.Net.Sockets;
@@ -39,6 +39,7 @@ public class PubservClient
 
 	public void Connect()
 	{
+		mDisconnect = false;
 		mThread = new Thread(MainLoop);
 		mThread.IsBackground = true;
 		mThread.Start();
@@ -113,7 +114,7 @@ public class PubservClient
 
 	private void MainLoop()
 	{
-		while (true) {
+		while (!mDisconnect) {
 
 			try {
 				log("Connecting to pubserv as " + mEmail + ".");
