@@ -295,7 +295,11 @@ namespace serverlib {
 
 		void TcpClient_Connected(IAsyncResult ar)
 		{
-			mClient.EndConnect(ar);
+			try {
+				mClient.EndConnect(ar);
+			} catch (Exception e) {
+				ServerDebug.Log("Connect error {0}",e);
+			}
 
 			if (mClient.Connected) {
 				ServerDebug.Log("Connected");
