@@ -155,9 +155,13 @@ namespace serverlib {
 			var bytes = Encoding.UTF8.GetBytes(msg + "\n");
 			mStream.BeginWrite(bytes,0,bytes.Length,new AsyncCallback(
 				delegate (System.IAsyncResult ar) {
-					mStream.EndWrite(ar);
-					mStream.Flush();
-					ServerDebug.Log("Written " + msg);
+					try {
+						mStream.EndWrite(ar);
+						mStream.Flush();
+						ServerDebug.Log("Written " + msg);
+					} catch (Exception e) {
+						ServerDebug.Log("Write error {0}",e);
+					}
 				}),null);
 		}
 
@@ -253,7 +257,12 @@ namespace serverlib {
 
 		void MainLoop_Read(IAsyncResult ar)
 		{
-			int read = mStream.EndRead(ar);
+			int read = 0;
+			try {
+				read = mStream.EndRead(ar);
+			} catch (Exception e) {
+				ServerDebug.Log("Receive error {0}",e);
+			}
 			if (read <= 0) {
 				OnDisconnect();
 				return;
