@@ -45,10 +45,11 @@ namespace serverlib {
 		public SrGameMsgCallback OnRcvMsg { get; set; }
 
 		/// <summary>
-		/// Both sending and receiving advance this counter, so sequence numbers run across both
-		/// directions: after sending 1, the next incoming message accepted is 2.
+		/// Sending advances mNextSeq and receiving mNextRcvSeq, so each direction numbers its own
+		/// messages from 1.
 		/// </summary>
 		int mNextSeq = 1;
+		int mNextRcvSeq = 1;
 
 		/// <summary>
 		/// Frames the message as a header line, the body and the //END// marker. A body containing
@@ -66,8 +67,8 @@ namespace serverlib {
 		{
 			// Any other sequence number, whether repeated or skipped, is dropped without an ack.
 			// OnRcvMsg must be set before messages arrive.
-			if (seq == mNextSeq) {
-				mNextSeq++;
+			if (seq == mNextRcvSeq) {
+				mNextRcvSeq++;
 				ServerConnection.SendMessage("ack " + GameId + " " + seq);
 				OnRcvMsg(this,msg);
 			}
