@@ -133,6 +133,8 @@ namespace serverlib {
 		public void Reconnect()
 		{
 			mConnectSuccessCallback = Reconnect_Callback;
+			mRcvBuffer = new MemoryStream();
+			mRcvGameMsgMode = false;
 			mClient = new TcpClient(AddressFamily.InterNetwork);
 			mClient.BeginConnect(SERVER_ADDRESS, 7071,new System.AsyncCallback(TcpClient_Connected), mClient);
 		}
