@@ -290,6 +290,8 @@ namespace serverlib {
 						HandleRcv(str);
 					} catch (Exception e) {
 						ServerDebug.Log("Receive error {0}",e);
+						mStream.Close();
+						mClient.Close();
 						OnDisconnect();
 						return;
 					}
