@@ -19,6 +19,7 @@ public class CameraScript : MonoBehaviour {
 		
 		var camera = gameObject;
 		var originalCamPos = camera.transform.position;
+		var originalCamRot = camera.transform.rotation;
 		
 		while (elapsed < ShakeDuration) {
 			elapsed += Time.deltaTime;
@@ -27,12 +28,14 @@ public class CameraScript : MonoBehaviour {
 			float damper = 1.0f - Mathf.Clamp(4.0f * percentComplete - 3.0f, 0.0f, 1.0f);
 				
 			camera.transform.position = originalCamPos + rand(ShakeTranslateMagnitude, damper);
+			camera.transform.rotation = originalCamRot;
 			camera.transform.Rotate(rand(ShakeRotateMagnitude, damper));
 
 			yield return new WaitForSeconds(0.03f);
 		}
 		
 		camera.transform.position = originalCamPos;
+		camera.transform.rotation = originalCamRot;
 	}
 
     public void StartCameraShake()

@@ -54,6 +54,21 @@ public class GameTests
 		Assert.Equal(before, Piles(AppUi.Find().game));
 	}
 
+	[Fact]
+	public void BigHitShakesTheCameraAndLeavesItAsItWas() {
+		var shell = Harness.Start();
+		shell.Run("click Play vs. AI", "click Start Game");
+		var game = AppUi.Find().game;
+		MyTurn(shell, game);
+		var cam = UnityEngine.GameObject.Find("Main Camera");
+		cam.GetComponent<CameraScript>().ShakeRotateMagnitude = 0.5f; // the script's own default; the start's board shakes no rotation
+		var rot = cam.transform.rotation;
+		game.SetCombat(game.localPlayer, 10);
+		shell.Run("dbl OppPlayer");
+		Assert.Equal(40, game.players.Single(p => p.IsAi).authority);
+		Assert.Equal(rot, cam.transform.rotation);
+	}
+
 	// Waits out the computer's turn, then discards what it made the player discard, as a player taps a hand card and confirms.
 	static void MyTurn(Shell shell, GameState game) {
 		for (int i = 0; i < 20 && game.currentPlayer.IsAi; i++) shell.Run("wait 5");
