@@ -17,7 +17,7 @@ public class ErrorHandler : MonoBehaviour {
     /// <summary>
     /// Add may be called from another thread, so every access to this queue goes through lock(eq).
     /// </summary>
-    private Queue<Exception> eq;
+    private Queue<Exception> eq = new Queue<Exception>();
     private Exception currentEx = null;
 
     public void Add(Exception ex)
@@ -29,7 +29,6 @@ public class ErrorHandler : MonoBehaviour {
     }
 	// Use this for initialization
 	void Start () {
-        eq = new Queue<Exception>();
 	}
 
     void Update()
