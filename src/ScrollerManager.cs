@@ -170,8 +170,8 @@ public class ScrollerManager : MonoBehaviour
     }
     public void ScrollVisible(int pos)
     {
-        // With 5 slots, positions 0 to 4 scroll to 0 and position 7 scrolls to 2.
-        int newidx = pos < mLocs.Count ? 0 : pos - mLocs.Count;
+        // With 5 slots, positions 0 to 4 scroll to 0 and position 7 scrolls to 3.
+        int newidx = pos < mLocs.Count ? 0 : pos - mLocs.Count + 1;
         if (mScrollIdx != newidx)
         {
             mScrollIdx = newidx;
