@@ -98,7 +98,7 @@ public class GuiAnimatedText : MonoBehaviour {
 		AnimateTextPhase a,b;
 
 		BetweenPhase(t,out myTimeInto,out a, out b);
-		float f=myTimeInto/b.AnimTime;
+		float f=a==b ? 0 : myTimeInto/b.AnimTime;
 		f=b.Curve.Evaluate(f);
 
 		myGuiColor=Color.Lerp(a.GuiColor,b.GuiColor,f);
