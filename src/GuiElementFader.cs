@@ -67,7 +67,7 @@ public class GuiElementFader : MonoBehaviour
             SetTargetColor(target, EndColor);
             if (DestroyOnComplete)
                 DestroyRecursive(target);
-            else
+            else if (ActivateOnComplete)
                 SetTargetEnabled(target, true);
             Destroy(gameObject);
         }
