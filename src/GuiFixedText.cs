@@ -31,8 +31,7 @@ public class GuiFixedText : MonoBehaviour {
 
         if (LocationRelativeToParent)
         {
-            Vector3 parentPos = gameObject.transform.parent.position;
-            var sp = Camera.main.WorldToScreenPoint(parentPos + transform.position);
+            var sp = Camera.main.WorldToScreenPoint(transform.position);
             r = new Rect(sp.x, sp.y, scaleh * Location.width, scaleh * Location.height);
         }
         else
