@@ -32,7 +32,7 @@ public class GuiFixedText : MonoBehaviour {
         if (LocationRelativeToParent)
         {
             var sp = Camera.main.WorldToScreenPoint(transform.position);
-            r = new Rect(sp.x, sp.y, scaleh * Location.width, scaleh * Location.height);
+            r = new Rect(sp.x, Screen.height - sp.y, scaleh * Location.width, scaleh * Location.height);
         }
         else
         {
