@@ -43,8 +43,8 @@ public class GuiLabel : GuiElement {
 
         Rect r2 = new Rect(r);
 
-        for (int x = 0; x != dropShadowOffsetX; x += dx)
-            for (int y = 0; y != dropShadowOffsetY; y += dy)
+        for (int x = 0; x != dropShadowOffsetX + dx; x += dx)
+            for (int y = 0; y != dropShadowOffsetY + dy; y += dy)
             {
                 r2.x = r.x + x;
                 r2.y = r.y + y;
