@@ -80,6 +80,7 @@ public class GuiToggleButton : GuiButton
     {
         prefName = pref;
         LoadPref();
+        UpdateStyle();
     }
 
     public void Awake()
