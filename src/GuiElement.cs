@@ -11,6 +11,7 @@ public class GuiElement : MonoBehaviour {
 	public bool fixAspectHeight=false;
 	public bool ControlEnabled = true;
 	public float aspectWidthRatio = 1.0f;
+	Texture2D mBoundsTex;
 	
 	public Rect ParentScaledLocation {
 		get {
@@ -52,7 +53,9 @@ public class GuiElement : MonoBehaviour {
 		r.height=r.height*GuiScaleH;
 		
 		if (DrawBounds) {
-			Texture2D tex=new Texture2D(1,1);
+			if (mBoundsTex==null)
+				mBoundsTex=new Texture2D(1,1);
+			Texture2D tex=mBoundsTex;
 			tex.SetPixel(0,0,Color.white);
 			tex.Apply();
 			GUIStyle g=new GUIStyle();
