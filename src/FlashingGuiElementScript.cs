@@ -9,6 +9,6 @@ public class FlashingGuiElementScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		float f=Mathf.PingPong(Time.time,flashTime);
-		target.GuiColor=Color.Lerp(color1,color2, f);
+		target.GuiColor=Color.Lerp(color1,color2, f/flashTime);
 	}
 }
