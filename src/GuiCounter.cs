@@ -33,6 +33,7 @@ public class GuiCounter : MonoBehaviour {
 		set {
 			float delta=Mathf.Abs(value-mDisplayValue);
 			if (delta==0) {
+				mTargetValue=value;
 				return;
 			}
 		
