@@ -171,7 +171,6 @@ internal class GameCardConsiderRec : IComparable<GameCardConsiderRec>
 			if (considers[i].rating == considers[0].rating)
 				++maxc;
 		
-		UnityEngine.Random.seed = 42;
 		GameCard answer = considers[UnityEngine.Random.Range (0, maxc)].card;
 		Debug.Log ("Consider() returning "+answer.def.name);
 		return answer;
@@ -220,7 +219,6 @@ internal class GameCardConsiderRec : IComparable<GameCardConsiderRec>
 			return ConsiderTies(candidates,copy);
 		}
 		
-		UnityEngine.Random.seed = 42;
 		GameCard answer = considers[UnityEngine.Random.Range (0, maxc)].card;
 		Debug.Log ("ConsiderTies() returning "+answer.def.name);
 		return answer;

@@ -178,4 +178,16 @@ public class RulesTests
 		loaded.StartGame(GameMode.SinglePlayer, SaveGameManager.LoadGame());
 		Assert.Equal(snap, Snap(loaded));
 	}
+
+	[Fact]
+	public void AiTieBreaks_LeaveTheSharedRandomAlone() {
+		Begin();
+		var rec = typeof(GameState).Assembly.GetType("GameCardConsiderRec");
+		GameCardRatingDelegate same = c => 1;
+		foreach (var (name, args) in new[] { ("Consider", new object[] { me.hand, same }), ("ConsiderTies", new object[] { me.hand, new[] { same } }) }) {
+			var after = new[] { 1, 2 }.Select(seed => { UnityEngine.Random.seed = seed; rec.GetMethod(name).Invoke(null, args); return UnityEngine.Random.value; }).ToArray();
+			Assert.NotEqual(after[0], after[1]);
+		}
+	}
+
 }
