@@ -1462,7 +1462,7 @@ public class AppUi : MonoBehaviour, IAppUi {
         Debug.Log("AppUi.PlayCard() gc=" + gc.def.name + " mode=" + mode + " abidx=" + abidx);
 
         var ab = gc.def.GetAbility(mode);
-        if (!gc.def.beforePlayAbility.IsNull()) {
+        if (gc.origDef == null && !gc.def.beforePlayAbility.IsNull()) {
             mode = PlayCardMode.BeforePlay;
             ab = gc.def.beforePlayAbility;
         }

@@ -190,4 +190,20 @@ public class RulesTests
 		}
 	}
 
+	[Fact]
+	public void StealthNeedle_CopyingAResumedNeedle_IsPlayed() {
+		var device = Harness.NewDevice();
+		Begin(device);
+		shell.Play(shell.Give(me, "Stealth Needle"));
+		shell.Run("click Do Not Use"); // no ship to copy: it copies itself
+		shell.Give(me, "Stealth Needle");
+		shell.Run("key Escape", "click Main Menu");
+		shell = Harness.Start(device);
+		shell.Run("click Play vs. AI", "click Resume Game");
+		me = AppUi.Find().game.localPlayer;
+		var second = me.hand.Last();
+		shell.Play(second);
+		shell.Run("obj Played", "click <color=lime>");
+		Assert.Contains(second, me.played);
+	}
 }
