@@ -329,13 +329,20 @@ public class DrawAndDiscardAbility : CardAbility
 		{
 				GameCard card = ctx.card;
 
-				card.game.ShowMessage ("Draw Card", ctx);
-				card.game.DrawCard (card.owner);
-				GameCard discard = ctx.ai.ChooseScrapFromHand (ctx);
-				if (discard != null) {
-						Debug.Log ("AI ScrapHandAbility: Scrapping " + discard);
-						card.game.ShowMessage ("Scrapping " + discard.def.name, ctx);
-						card.game.ScrapCard (discard);
+				for (int i = 0; i < mValue; i++) {
+						card.game.ShowMessage ("Draw Card", ctx);
+						card.game.DrawCard (card.owner);
+				}
+				for (int i = 0; i < mValue; i++) {
+						GameCard discard = mScrap ? ctx.ai.ChooseScrapFromHand (ctx) : ctx.ai.ChooseDiscardFromHand ();
+						if (discard != null) {
+								Debug.Log ("AI DrawAndDiscardAbility: " + (mScrap ? "Scrapping " : "Discarding ") + discard);
+								card.game.ShowMessage ((mScrap ? "Scrapping " : "Discarding ") + discard.def.name, ctx);
+								if (mScrap)
+										card.game.ScrapCard (discard);
+								else
+										card.game.DiscardCard (discard);
+						}
 				}
 		}
 }

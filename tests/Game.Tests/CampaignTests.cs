@@ -161,10 +161,16 @@ public class CampaignTests
 			shell.Play(me.hand.First(c => c.def.name == "Scout"));
 			Assert.Equal(2, me.trade);
 			break;
-		case "level25": // challenge mode: destroying a base becomes 3 combat
+		case "level25": { // challenge mode: destroying a base becomes 3 combat, a discard for the opponent a draw and discard
 			shell.Play(shell.Give(me, "Missile Mech"));
 			Assert.Equal(9, me.combat);
+			shell.Give(opp, "Imperial Fighter");
+			game.CreateCardIntoGame("Scout", opp, opp.deck, CardLoc.Deck);
+			var scout = opp.deck.Last();
+			EndTurn(); // the fortress plays the Fighter, draws the Scout and discards it
+			Assert.Contains(scout, opp.discard);
 			break;
+		}
 		case "level20": { // the cheapest ship in the trade row is smuggled at the end of a turn
 			var cheapest = game.CenterRowCardList.MinBy(c => c.def.tradeCost);
 			EndTurn();
