@@ -80,7 +80,7 @@ public class LevelManager
         foreach ( var card in gambits)
         {
             int earned = DataManager.Instance.GetData<int>(card);
-            DataManager.Instance.SetData(card, earned);
+            DataManager.Instance.SetData(card, earned - 1);
         }
     }
 

@@ -242,6 +242,15 @@ public class CampaignTests
 		}
 	}
 
+	[Fact]
+	public void RemoveGambits_TakesOneOfEach() {
+		Harness.Start();
+		LevelManager.Instance.EarnGambit("Bold Raid", 2);
+		LevelManager.Instance.EarnGambit("Energy Shield", 1);
+		LevelManager.Instance.RemoveGambits(new System.Collections.Generic.List<string> { "Bold Raid", "Energy Shield" });
+		Assert.Equal((1, 0), (LevelManager.Instance.GetOwnedGambitCount("Bold Raid"), LevelManager.Instance.GetOwnedGambitCount("Energy Shield")));
+	}
+
 	// Each tracker as Achievements parses it, against one game state: the first bound passes, the second fails.
 	[Theory]
 	[InlineData("turn", "morethan='10'", "morethan='11'")]
