@@ -54,11 +54,11 @@ public class SelectGambitScript : StartMenuScreen
                     {
                         if (mBases != null)
                         {
-                            if (mBases.Contains(y.Key))
+                            if (mBases.Contains(y.Key) && !mBases.Contains(x.Key))
                             {
                                 return 1;
                             }
-                            if (mBases.Contains(x.Key))
+                            if (mBases.Contains(x.Key) && !mBases.Contains(y.Key))
                             {
                                 return -1;
                             }
