@@ -518,7 +518,7 @@ public class MissionIntroScreen2 : StartMenuScreen
                     level = "levels/level" + (i + 16) + hardSuffix
                 };
             }
-            mLevels[0].prereq = mHardMode.Value ? "levels/level21" : null;
+            mLevels[0].prereq = mHardMode.Value ? "levels/kingsbounty" : null;
             mLevels[6] = new LevelInfo()
             {
                 buttonName = "boss",
