@@ -928,7 +928,7 @@ public class GameState
 			gc.loc = CardLoc.Discard;
 			gc.owner.discard.Add(gc);
 			Debug.Log(gc.def.name + "(" + gc.CardId + ") acquired");
-			NotifyCardMoved(gc, CardMovedReason.Acquire, CardLoc.CenterRow, -1, null);
+			NotifyCardMoved(gc, CardMovedReason.Acquire, oldloc, -1, null);
 		}
 		TrackPurchasedCard(gc);
 		SetTrade(currentPlayer, currentPlayer.trade - gc.def.tradeCost, null);
