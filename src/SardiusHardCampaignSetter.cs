@@ -1,14 +1,15 @@
 using System;
 using UnityEngine;
 
-// From turn 16 on, a random gambit is added along with each card the normal mode adds.
+// From turn 16 on, two random gambits are added each time instead of one.
 public class SardiusHardCampaignSetter : SardiusCampaignSetter {
 
     public override string CalcAddedCard(GameState game) {
         int calcTurn = game.Turn;
         if (calcTurn >= 16 && calcTurn % 4 == 0) {
             GameCardDef rndDef = CardDefs.Instance.Gambits[UnityEngine.Random.Range(0, CardDefs.Instance.Gambits.Count)];
-            return base.CalcAddedCard(game) + "," + rndDef.name;
+            GameCardDef rndDef2 = CardDefs.Instance.Gambits[UnityEngine.Random.Range(0, CardDefs.Instance.Gambits.Count)];
+            return rndDef.name + "," + rndDef2.name;
         }
         return base.CalcAddedCard(game);
     }

@@ -225,11 +225,11 @@ public class CampaignTests
 			Assert.Equal((gain, hard ? gain : 0), (opp.trade, opp.combat));
 			break;
 		}
-		case "sardius": { // a gambit every fourth turn: Frontier Fleet at 4, Rise to Power at 16 (and a random one in hard mode), none between
+		case "sardius": { // a gambit every fourth turn: Frontier Fleet at 4, two random ones from turn 16 in hard mode, none between
 			game.Turn = hard ? 15 : 3;
 			EndTurn();
 			var gambits = opp.mPermanents.Where(c => c.def.IsGambit).Select(c => c.def.name).ToList();
-			if (hard) Assert.Equal(("Rise to Power", 2), (gambits[0], gambits.Count));
+			if (hard) Assert.Equal(2, gambits.Count);
 			else Assert.Equal(new[] { "Frontier Fleet" }, gambits);
 			game.EndTurn();
 			Assert.DoesNotContain("flash \"Adding", Go("wait 0.5"));
