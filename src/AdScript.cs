@@ -226,6 +226,11 @@ public class AdScript : MonoBehaviour
       yield return null;
     }
 
+    if (adWww.error != null)
+    {
+      yield break;
+    }
+
     SaveAdFile(adWww.text);
     LoadAdFile(adWww.text);
   }

@@ -111,4 +111,19 @@ public class PurchaseTests
 		Harness.Start(device);
 		Assert.Equal(new[] { "#bnb", "https://www.example.com/" }, AdUrls());
 	}
+
+	// A failed ad download keeps the ads saved from the last good one.
+	[Fact]
+	public void FailedAdDownloadKeepsTheSavedAds() {
+		Server();
+		var device = Harness.NewDevice();
+		Harness.Start(device);
+		System.Environment.SetEnvironmentVariable("AD_URL", Harness.ConnectString + "/missing.xml");
+		try {
+			Harness.Start(device);
+			Assert.Equal(new[] { "#fullgame", "https://www.example.com/" }, AdUrls());
+		} finally {
+			System.Environment.SetEnvironmentVariable("AD_URL", Harness.ConnectString + "/ad.xml");
+		}
+	}
 }
