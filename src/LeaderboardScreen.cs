@@ -74,6 +74,10 @@ public class LeaderboardScreen : StartMenuScreen
 
                     rows[i].SetRow(rank, av, name, level, stars, total );
                 }
+                for (int i = 0; i < rows.Length; i++)
+                {
+                    rows[i].gameObject.SetActive(i < listNodes.Count);
+                }
 
                 // Process our node (must have rank_level field in it)
                 string ourRankLevel = XmlUtils.GetXmlAttr(node, "rank_level","-1");

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using UnityEngine;
@@ -97,6 +98,10 @@ public class OnlineTests
 			if (start == 1) Assert.Contains("lb <color=grey>Lifetime Level:</color> <color=yellow>" + answer.Attribute("rank_level").Value + "</color>", s);
 		}
 		Assert.Contains("lb <color=grey>Weekly Level:", shell.Run("click Weekly"));
+		// A page shorter than the rows, as the last page of a board, leaves no row of the page before.
+		typeof(LeaderboardScreen).GetField("mUserInfoWww", BindingFlags.Instance | BindingFlags.NonPublic)
+			.SetValue(Object.FindObjectOfType<LeaderboardScreen>(), OnlineInfoManager.Instance.GetLeaderboardList("weekly", null, 1, 3));
+		Assert.Equal(3, rows.Matches(shell.Run("wait 0")).Count);
 	}
 
 	[Fact]
