@@ -126,9 +126,9 @@ public class LeaderboardScreen : StartMenuScreen
 
     void SetMode( string m )
     {
-        System.Array.ForEach<GuiToggleButton>( toggles, t => t.Toggled = false );
         if( mBoard != m )
         {
+            System.Array.ForEach<GuiToggleButton>( toggles, t => t.Toggled = false );
             mBoard = m;
             FetchUserInfo(true);
             var t = System.Array.Find(toggles, x => x.name.Contains(m.ToLower() ) );
