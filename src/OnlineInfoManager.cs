@@ -460,7 +460,7 @@ public class OnlineInfoManager : MonoBehaviour {
 
 	public WWW ChooseAvatar(string avatar_name) {
 		string startStr = string.Format("{0}/games/choose_avatar",CONNECT_STRING);
-		string endStr = string.Format("?avatar_name={0}&token={1}&t={2}",avatar_name,Instance.Token,Timestamp);
+		string endStr = string.Format("?avatar_name={0}&token={1}&t={2}",System.Uri.EscapeDataString(avatar_name),Instance.Token,Timestamp);
 		string formString = startStr+endStr;
 		WWW www = new WWW(formString);
 		return www;
