@@ -444,7 +444,7 @@ public class OnlineInfoManager : MonoBehaviour {
 
 	public WWW GetUserInfoWww(string user) {
 		string startStr = string.Format("{0}/games/user_profile",CONNECT_STRING);
-		string endStr = string.Format("?user_name={0}&t={1}",user,Timestamp);
+		string endStr = string.Format("?user_name={0}&t={1}",System.Uri.EscapeDataString(user),Timestamp);
 		string formString = startStr+endStr;
 		WWW www = new WWW(formString);
 		return www;
@@ -452,7 +452,7 @@ public class OnlineInfoManager : MonoBehaviour {
 
 	public WWW GetFullUserInfoWww(string user) {
 		string startStr = string.Format("{0}/games/user_profile_full",CONNECT_STRING);
-		string endStr = string.Format("?user_name={0}&t={1}",user,Timestamp);
+		string endStr = string.Format("?user_name={0}&t={1}",System.Uri.EscapeDataString(user),Timestamp);
 		string formString = startStr+endStr;
 		WWW www = new WWW(formString);
 		return www;
@@ -469,7 +469,7 @@ public class OnlineInfoManager : MonoBehaviour {
 	public WWW GetLeaderboardList(string board, string userName, int start, int count)
 	{
 		string u=string.Empty;
-		if (userName!=null) u="&username="+userName; 
+		if (userName!=null) u="&username="+System.Uri.EscapeDataString(userName); 
 		string formString = string.Format("{0}/leaderboard?board={1}{2}&page_size={3}&start={4}&t={5}", CONNECT_STRING, board, u, count, start, Timestamp);
 		Debug.Log("Fetching "+formString);
 		WWW www = new WWW(formString);
