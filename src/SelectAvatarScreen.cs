@@ -127,7 +127,8 @@ public class SelectAvatarScreen : StartMenuScreen {
 		
 		//Set available avatars accordingly
 		for(int i=0;i<avail_avatars.Length;i++){
-			defaultAvatars[avail_avatars[i]].isLocked = false;
+			Avatar av;
+			if (defaultAvatars.TryGetValue(avail_avatars[i], out av)) av.isLocked = false;
 		}
 	}
 	
