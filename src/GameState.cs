@@ -882,7 +882,7 @@ public class GameState
 		gc.NullLoc();
 		gc.loc = CardLoc.Hand;
 		gc.owner.hand.Add(gc);
-		NotifyCardMoved(gc, CardMovedReason.Acquire, CardLoc.CenterRow, -1, null);
+		NotifyCardMoved(gc, CardMovedReason.AcquireBaseToPlay, CardLoc.CenterRow, -1, null);
 		SetTrade(currentPlayer, currentPlayer.trade - gc.def.tradeCost, null);
 		
 		// Refill center row
@@ -908,7 +908,7 @@ public class GameState
 		if(mCampaignSetting.AcquireToHand(this, gc)) {
 			gc.loc = CardLoc.Hand;
 			gc.owner.hand.Add(gc);
-			NotifyCardMoved(gc, CardMovedReason.Acquire, CardLoc.CenterRow, -1, null);
+			NotifyCardMoved(gc, CardMovedReason.AcquireBaseToPlay, CardLoc.CenterRow, -1, null);
 		} else if(mNextAcquireTopDeck>0 && gc.def.cardType == CardType.Ship) {
 			gc.loc = CardLoc.Deck;
 			gc.owner.deck.Add(gc);
