@@ -182,6 +182,10 @@ public class MyDeserializer
       return uint.Parse(v);
     } else if (typ == typeof(bool)) {
       return bool.Parse(v);
+    } else if (typ == typeof(float)) {
+      return float.Parse(v);
+    } else if (typ == typeof(double)) {
+      return double.Parse(v);
     } else if (typ == typeof(string)) {
       return v;
     }
