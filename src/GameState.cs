@@ -882,7 +882,7 @@ public class GameState
 		gc.NullLoc();
 		gc.loc = CardLoc.Hand;
 		gc.owner.hand.Add(gc);
-		NotifyCardMoved(gc, CardMovedReason.AcquireBaseToPlay, CardLoc.CenterRow, -1, null);
+		NotifyCardMoved(gc, CardMovedReason.AcquireBaseToPlay, oldloc, -1, null);
 		SetTrade(currentPlayer, currentPlayer.trade - gc.def.tradeCost, null);
 		
 		// Refill center row
@@ -908,13 +908,13 @@ public class GameState
 		if(mCampaignSetting.AcquireToHand(this, gc)) {
 			gc.loc = CardLoc.Hand;
 			gc.owner.hand.Add(gc);
-			NotifyCardMoved(gc, CardMovedReason.AcquireBaseToPlay, CardLoc.CenterRow, -1, null);
+			NotifyCardMoved(gc, CardMovedReason.AcquireBaseToPlay, oldloc, -1, null);
 		} else if(mNextAcquireTopDeck>0 && gc.def.cardType == CardType.Ship) {
 			gc.loc = CardLoc.Deck;
 			gc.owner.deck.Add(gc);
 			Debug.Log(gc.def.name + "(" + gc.CardId + ") acquired to top of deck");
 			mNextAcquireTopDeck --;
-			NotifyCardMoved(gc, CardMovedReason.AcquireTopDeck, CardLoc.CenterRow, -1, null);
+			NotifyCardMoved(gc, CardMovedReason.AcquireTopDeck, oldloc, -1, null);
 			Ui.ShowMessage(gc.def.name + " to top of deck", new GameContext(gc, string.Empty, null));
 		} else if(mNextAcqBaseToGame > 0 && gc.def.cardType == CardType.Base) {
 			gc.loc = CardLoc.Hand;
