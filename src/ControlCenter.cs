@@ -336,8 +336,9 @@ public class DrawAndDiscardAbility : CardAbility
 				for (int i = 0; i < mValue; i++) {
 						GameCard discard = mScrap ? ctx.ai.ChooseScrapFromHand (ctx) : ctx.ai.ChooseDiscardFromHand ();
 						if (discard != null) {
-								Debug.Log ("AI DrawAndDiscardAbility: " + (mScrap ? "Scrapping " : "Discarding ") + discard);
-								card.game.ShowMessage ((mScrap ? "Scrapping " : "Discarding ") + discard.def.name, ctx);
+								string verb = mScrap ? "Scrapping " : "Discarding ";
+								Debug.Log ("AI DrawAndDiscardAbility: " + verb + discard);
+								card.game.ShowMessage (verb + discard.def.name, ctx);
 								if (mScrap)
 										card.game.ScrapCard (discard);
 								else

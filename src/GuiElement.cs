@@ -53,13 +53,14 @@ public class GuiElement : MonoBehaviour {
 		r.height=r.height*GuiScaleH;
 		
 		if (DrawBounds) {
-			if (mBoundsTex==null)
-				mBoundsTex=new Texture2D(1,1);
-			Texture2D tex=mBoundsTex;
-			tex.SetPixel(0,0,Color.white);
-			tex.Apply();
+			if (mBoundsTex==null) {
+				Texture2D tex=new Texture2D(1,1);
+				tex.SetPixel(0,0,Color.white);
+				tex.Apply();
+				mBoundsTex=tex;
+			}
 			GUIStyle g=new GUIStyle();
-			g.normal.background=tex;
+			g.normal.background=mBoundsTex;
 			GUI.Box(r,string.Empty,g);
 		}
 		
