@@ -358,12 +358,12 @@ public class MissionIntroScreen2 : StartMenuScreen
         //  Players
         //
 
-        XmlNode prestate = levelxml.SelectSingleNode("level/player[@ai]");
-        aiLabel.text = prestate.Attributes["name"].Value;
+        XmlNode aiPlayer = levelxml.SelectSingleNode("level/player[@ai]");
+        aiLabel.text = aiPlayer.Attributes["name"].Value;
         SetupPlayerScreen(levelxml.SelectSingleNode("level/player[not(@ai)]"),
             playerScreen, 2);
 
-        SetupPlayerScreen(prestate,
+        SetupPlayerScreen(aiPlayer,
             aiScreen, 3);
 
         //
