@@ -13,11 +13,11 @@ public class RequestCallback : MonoBehaviour {
     private onHttpRequestComplete OnFail;
     public static void InitCallback(WWW www, onHttpRequestComplete successCallback,onHttpRequestComplete failedCallback) {
         GameObject requestCb = new GameObject("RequestCallback");
-        RequestCallback asd =  requestCb.AddComponent<RequestCallback>();
-        asd.www = www;
-        asd.OnSuccess = successCallback;
-        asd.OnFail = failedCallback;
-        asd.StartCoroutine("WaitForRequest");
+        RequestCallback callback =  requestCb.AddComponent<RequestCallback>();
+        callback.www = www;
+        callback.OnSuccess = successCallback;
+        callback.OnFail = failedCallback;
+        callback.StartCoroutine("WaitForRequest");
     }
     private IEnumerator WaitForRequest()
     {
