@@ -28,15 +28,14 @@ public class VersionNumber {
 	public override string ToString() { return mVerStr; }
 	
 	public bool IsBefore(VersionNumber vn) {
-		VersionNumber mine = this;
-		string[] mayParts = mine.mVerStr.Split(new char[] { '.' });
-		string[] isParts = vn.mVerStr.Split(new char[] { '.' });
-		for (int i=0; i<Math.Max(mayParts.Length, isParts.Length); i++) {
-			int may = i >= mayParts.Length ? 0 : int.Parse(mayParts[i]);
-			int isIt = i >= isParts.Length ? 0 : int.Parse(isParts[i]);
-			if (may < isIt)
+		string[] myParts = mVerStr.Split(new char[] { '.' });
+		string[] otherParts = vn.mVerStr.Split(new char[] { '.' });
+		for (int i=0; i<Math.Max(myParts.Length, otherParts.Length); i++) {
+			int mine = i >= myParts.Length ? 0 : int.Parse(myParts[i]);
+			int other = i >= otherParts.Length ? 0 : int.Parse(otherParts[i]);
+			if (mine < other)
 				return true;
-			if (may > isIt)
+			if (mine > other)
 				return false;
 		}
 		return false;
