@@ -34,8 +34,8 @@ public class MySerializer
     } else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
       mWriter.WriteAttributeString("type", "List " + type.GetGenericArguments()[0].FullName);
       mWriter.WriteAttributeString("length", (obj as IList).Count.ToString());
-      var arr2 = obj as IEnumerable;
-      foreach (object sub in arr2) {
+      var arr = obj as IEnumerable;
+      foreach (object sub in arr) {
         SerializeChild(sub, "item");
       }
     } else if (type.IsEnum) {
@@ -224,60 +224,60 @@ public class MyDeserializer
     if (ts == "null")
       return null;
     if (ts.StartsWith("List ")) {
-      Type typ = findType(ts.Substring(5).Trim());
-      if (typ == null)
+      Type itemType = findType(ts.Substring(5).Trim());
+      if (itemType == null)
         return null;
-      var zlist = (IList)typeof(List<>).MakeGenericType(typ).GetConstructor(Type.EmptyTypes).Invoke(null);
+      var list = (IList)typeof(List<>).MakeGenericType(itemType).GetConstructor(Type.EmptyTypes).Invoke(null);
       int len = int.Parse(mReader.GetAttribute("length"));
       DebugLog("List length=" + len);
       if (len == 0 && mReader.IsEmptyElement)
-        return zlist;
+        return list;
       for (int i = 0; i < len; i++) {
         NextStartElement();
-        zlist.Add(Deserialize());
+        list.Add(Deserialize());
       }
       NextEndElement();
-      return zlist;
+      return list;
     }
-    Type typ2 = findType(ts);
-    if (typ2 == null)
+    Type typ = findType(ts);
+    if (typ == null)
       return null;
-    if (typ2.IsEnum) {
-      object ret0 = Enum.Parse(typ2, mReader.GetAttribute("value"));
+    if (typ.IsEnum) {
+      object value = Enum.Parse(typ, mReader.GetAttribute("value"));
       if (mReader.IsEmptyElement)
-        return ret0;
+        return value;
       NextEndElement();
-      return ret0;
+      return value;
     }
-    if (typ2.IsValueType) {
-      object ret0 = ParseValueType(mReader.GetAttribute("value"), typ2);
+    if (typ.IsValueType) {
+      object value = ParseValueType(mReader.GetAttribute("value"), typ);
       if (mReader.IsEmptyElement)
-        return ret0;
+        return value;
       NextEndElement();
-      return ret0;
+      return value;
     }
-    if (typ2 == typeof(string)) {
-      object ret0 = mReader.GetAttribute("value");
+    if (typ == typeof(string)) {
+      object value = mReader.GetAttribute("value");
       if (mReader.IsEmptyElement)
-        return ret0;
+        return value;
       NextEndElement();
-      return ret0;
+      return value;
     }
-    if (typ2.IsArray) {
+    if (typ.IsArray) {
       int len = int.Parse(mReader.GetAttribute("length"));
-      var zarr = (Array)Activator.CreateInstance(typ2, len);
+      var arr = (Array)Activator.CreateInstance(typ, len);
       if (len == 0 && mReader.IsEmptyElement)
-        return zarr;
+        return arr;
       for (int i = 0; i < len; i++) {
         NextStartElement();
-        zarr.SetValue(Deserialize(), i);
+        arr.SetValue(Deserialize(), i);
       }
       NextEndElement();
-      return zarr;
+      return arr;
     }
-    var ret = Activator.CreateInstance(typ2);
-    var fieldz = ret.GetType().GetFields();
-    foreach (var field in fieldz) {
+    var ret = Activator.CreateInstance(typ);
+    var fields = ret.GetType().GetFields();
+    foreach (var field in fields) {
       if (field.FieldType.IsValueType) {
         string v = mReader.GetAttribute(field.Name);
         if (v != null) {
@@ -293,13 +293,13 @@ public class MyDeserializer
     if (mReader.IsEmptyElement)
       return ret;
     for (;;) {
-      var z = NextElement();
-      if (z == XmlNodeType.EndElement)
+      var nt = NextElement();
+      if (nt == XmlNodeType.EndElement)
         break;
       string name = mReader.Name;
       DebugLog("Reading field " + name);
       object val = Deserialize();
-      foreach (var field in fieldz) {
+      foreach (var field in fields) {
         if (field.Name == name) {
           field.SetValue(ret, val);
           break;
