@@ -72,8 +72,8 @@ public class OnlineGameLoader : MonoBehaviour {
     private void LoadGame(int gameId,GameItem mGame) {
         PerformNetworkScript.Init("Loading Game", "Loading...", OnlineInfoManager.Instance.GetFetchGameInfoWww(gameId), delegate(PerformNetworkScript script, string wtext)
         {            
-            GameDat remote = null;           
-            GameDat latest = GameDat.Deserialize(wtext);
+            GameDat loaded = null;           
+            GameDat remote = GameDat.Deserialize(wtext);
             AppUi.ReturnLevel = "OnlineMainMenu";
             OnlineGameInfo info = mGame.OnlineInfo;
             // Ended games always load the server copy.
@@ -83,18 +83,18 @@ public class OnlineGameLoader : MonoBehaviour {
                 GameDat local = SaveGameManager.LoadOnlineGame(gameId, OnlineInfoManager.Instance.PlayerName);
                 if (local != null) {
                     // check if local save is one turn behind the server
-                    if (latest.start.CurrentTurn == local.start.CurrentTurn - 1) {
+                    if (remote.start.CurrentTurn == local.start.CurrentTurn - 1) {
                         Debug.Log("Loading local dat");
-                        remote = local;
-                        AppUi.LoadOnlineGameLocal(info, remote);
+                        loaded = local;
+                        AppUi.LoadOnlineGameLocal(info, loaded);
                     }
                 }
             }
 
-            if (remote == null) {
+            if (loaded == null) {
                 Debug.Log("Loading remote dat");
-                remote = latest;
-                AppUi.LoadOnlineGame(info, remote);
+                loaded = remote;
+                AppUi.LoadOnlineGame(info, loaded);
             }
 
             GuiNavManager.Instance.mBackStack.Add("s:OnlineMainMenu");
