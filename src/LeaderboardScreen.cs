@@ -24,35 +24,35 @@ public class LeaderboardScreen : StartMenuScreen
 
         mScrollIdx = 1;
         
-        FetchUserInfo(true);
+        FetchLeaderboard(true);
     }
 
-    void FetchUserInfo( bool fetchName )
+    void FetchLeaderboard( bool fetchName )
     {
         rowsRoot.SetActive(false);
         loadingLabel.text = "Fetching...";
         youLabel.enabled = false;
 
-        mUserInfoWww = OnlineInfoManager.Instance.GetLeaderboardList(mBoard,fetchName ? OnlineInfoManager.Instance.PlayerName : null,mScrollIdx,rows.Length);
+        mLeaderboardWww = OnlineInfoManager.Instance.GetLeaderboardList(mBoard,fetchName ? OnlineInfoManager.Instance.PlayerName : null,mScrollIdx,rows.Length);
     }
 
-    WWW mUserInfoWww;
+    WWW mLeaderboardWww;
     int mScrollIdx;
 
     public void Update()
     {
         base.Update();
 
-        if( mUserInfoWww != null && mUserInfoWww.isDone )
+        if( mLeaderboardWww != null && mLeaderboardWww.isDone )
         {
-            if( mUserInfoWww.error != null )
+            if( mLeaderboardWww.error != null )
             {
-                loadingLabel.text = "Error: " + mUserInfoWww.error;
+                loadingLabel.text = "Error: " + mLeaderboardWww.error;
             }
             else
             {
                 XmlDocument xd = new XmlDocument();
-                xd.LoadXml(mUserInfoWww.text);
+                xd.LoadXml(mLeaderboardWww.text);
                 time.enabled = true;
                 XmlNode node = xd.SelectSingleNode( "leaderboard" );
                 var secondsAgo = System.Convert.ToDouble(XmlUtils.GetXmlAttr(node,"ago","0"));
@@ -96,32 +96,32 @@ public class LeaderboardScreen : StartMenuScreen
                 rowsRoot.SetActive(true);
                 loadingLabel.text = string.Empty;
             }
-            mUserInfoWww = null;
+            mLeaderboardWww = null;
         }
     }
 
     public void ScrollNext()
     {
         mScrollIdx += rows.Length;
-        FetchUserInfo(false);
+        FetchLeaderboard(false);
     }
 
     public void ScrollPrev()
     {
         mScrollIdx = System.Math.Max(1,mScrollIdx - rows.Length);
-        FetchUserInfo(false);
+        FetchLeaderboard(false);
     }
 
     public void ScrollToFirst()
     {
         mScrollIdx = 1;
-        FetchUserInfo(false);
+        FetchLeaderboard(false);
     }
 
     public void ScrollToLast()
     {
         mScrollIdx = int.MaxValue;
-        FetchUserInfo(false);
+        FetchLeaderboard(false);
     }
 
     void SetMode( string m )
@@ -130,7 +130,7 @@ public class LeaderboardScreen : StartMenuScreen
         {
             System.Array.ForEach<GuiToggleButton>( toggles, t => t.Toggled = false );
             mBoard = m;
-            FetchUserInfo(true);
+            FetchLeaderboard(true);
             var t = System.Array.Find(toggles, x => x.name.Contains(m.ToLower() ) );
             t.Toggled = true;
         }

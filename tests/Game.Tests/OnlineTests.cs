@@ -99,7 +99,7 @@ public class OnlineTests
 		}
 		Assert.Contains("lb <color=grey>Weekly Level:", shell.Run("click Weekly"));
 		// A page shorter than the rows, as the last page of a board, leaves no row of the page before.
-		typeof(LeaderboardScreen).GetField("mUserInfoWww", BindingFlags.Instance | BindingFlags.NonPublic)
+		typeof(LeaderboardScreen).GetField("mLeaderboardWww", BindingFlags.Instance | BindingFlags.NonPublic)
 			.SetValue(Object.FindObjectOfType<LeaderboardScreen>(), OnlineInfoManager.Instance.GetLeaderboardList("weekly", null, 1, 3));
 		Assert.Equal(3, rows.Matches(shell.Run("wait 0")).Count);
 	}
