@@ -35,7 +35,7 @@ public class OnlineStartGameMenuScript : StartMenuScreen {
         }
         // Quick match (pairing index 0) sends the fixed value 128 in place of the chosen
         // expansions' bit field.
-        var expBits = PairingRadio.SelectedIndex == 0 ? 128 : expansions.GetSelectedExpansions().BitField;
+        var expBits = PairingRadio.SelectedIndex == 0 ? SelectedExpansions.ANY : expansions.GetSelectedExpansions().BitField;
         Debug.Log("ExpBits= " + expBits);
         
         var www = OnlineInfoManager.Instance.getStartGameWww(turntime, expBits);
