@@ -34,7 +34,7 @@ public class GameRowScript : MonoBehaviour {
 			}
 			else if (it.IsChallenge) {
 				string s1=string.Format("{0} v {1}",it.p1,it.p2);
-				Setup(s1,it.Subtitle, it.IsChallenger? (string)null : "Challenge");
+				Setup(s1,it.Subtitle, it.IsChallenger? null : "Challenge");
 			}
 			else if (it.IsChallengeRejected) {
 				string s1=string.Format("{0} v {1}",it.p1,it.p2);
