@@ -40,7 +40,7 @@ public class OnlineGameLoader : MonoBehaviour {
         GameItem mGame=null;
         // The callback fills the captured mGame, which the loop below polls; the string it returns
         // names where to go next, the network screen only when it is the player's turn.
-        PerformNetworkScript.Init("Entering Game", "Loading...", OnlineInfoManager.Instance.GetListGamesWww(), delegate(PerformNetworkScript script1, string txt) {           
+        PerformNetworkScript.Init("Entering Game", "Loading...", OnlineInfoManager.Instance.GetListGamesWww(), delegate(PerformNetworkScript script, string txt) {           
             GameList gl = new GameList(txt);
             // If the list holds the id more than once, the last match wins.
             for (int i = 0; i < gl.Count; i++) {
