@@ -480,7 +480,7 @@ public class GameAI : MonoBehaviour
 		}
 	}
 
-	System.Collections.IEnumerator StartCoroutine() {
+	System.Collections.IEnumerator PlayTurnCoroutine() {
 		Debug.Log("AI Started");
 		
 		yield return StartCoroutine(game.Ui.WaitAnim());
@@ -584,7 +584,7 @@ public class GameAI : MonoBehaviour
 	}
 	
 	public void StartAi() {
-		StartCoroutine(StartCoroutine());
+		StartCoroutine(PlayTurnCoroutine());
 	}
 
 }
