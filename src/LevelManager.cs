@@ -104,10 +104,10 @@ public class LevelManager
         doc.Normalize();
         // Expects <level><rewards><reward type="gambit" name="…" qty="…"/></rewards></level>;
         // other reward types are ignored.
-        var allyNode = doc.SelectSingleNode("level/rewards");
-        if (allyNode != null)
+        var rewardsNode = doc.SelectSingleNode("level/rewards");
+        if (rewardsNode != null)
         {
-            foreach (XmlNode opt in allyNode.SelectNodes("reward"))
+            foreach (XmlNode opt in rewardsNode.SelectNodes("reward"))
             {
                 if (Instance.GetXmlAttr(opt, "type", string.Empty).Equals("gambit"))
                 {
