@@ -387,12 +387,12 @@ public class DarwinAiBehavior : AiBehavior
 
     public override GameCard TryScrapHandDiscard(GameContext ctx)
     {
-        var ret = ctx.card;
+        var play = ctx.card;
 
         Debug.Log("Hard AI TryScrapHandDiscard()");
         var cardlist = new List<GameCard>();
-        cardlist.AddRange(ret.owner.hand);
-        cardlist.AddRange(ret.owner.discard);
+        cardlist.AddRange(play.owner.hand);
+        cardlist.AddRange(play.owner.discard);
 
         if (cardlist.Count == 0)
             return null;
@@ -400,8 +400,8 @@ public class DarwinAiBehavior : AiBehavior
         float scoutHand = 2;
 
         // consider all the cards in my hand
-        int trade = ret.owner.trade;
-        foreach (var card in ret.owner.hand)
+        int trade = play.owner.trade;
+        foreach (var card in play.owner.hand)
         {
             trade += card.def.GetPotentialTradeGain();
         }
