@@ -21,10 +21,10 @@ public class GameAI : MonoBehaviour
 	
 	Dictionary<string, int> mCounts = new Dictionary<string, int>();
 	
-	public int GetCount(string faction) {
+	public int GetCount(string key) {
 		int retval;
 		
-		if (this.mCounts.TryGetValue(faction, out retval)) {
+		if (this.mCounts.TryGetValue(key, out retval)) {
 			return retval;
 		}
 		
