@@ -146,9 +146,7 @@ public class GameCard
   }
   public override string ToString()
   {
-    GameCard gc = this;
-    string r = gc.def.name + "(" + gc.CardId + ") loc:" + gc.loc;
-    return r;
+    return def.name + "(" + CardId + ") loc:" + loc;
   }
   public static GameCard[] Find(IEnumerable<GameCard> list, string name)
   {
