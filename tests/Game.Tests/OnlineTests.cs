@@ -167,7 +167,7 @@ public class OnlineTests
 	[InlineData("/games/validate_code", true, "b:", "label \"Invalid code\"|button \"Cancel\"", null)]
 	[InlineData("/games/validate_code", false, "m:seen", "\"seen\"", "EX Invalid code")]
 	[InlineData("/missing", true, "b:", "button \"Cancel\"", null)]
-	public void NetworkScreenHandsOnlyOkRepliesToItsHandler(string path, bool standard, string nav, string shown, string handed) {
+	public void NetworkScreenHandsItsHandlerOnlyOkReplies_EveryReplyWithoutStandardHandling(string path, bool standard, string nav, string shown, string handed) {
 		Harness.StartServer(Users);
 		var shell = Harness.Start();
 		shell.Run("click Settings");
