@@ -298,7 +298,7 @@ public class CardScript : MouseHandlerScript
 					mGlowObj.transform.parent = gameObject.transform;
 					mGlowObj.transform.rotation = gameObject.transform.rotation;
 					mGlowObj.transform.localScale = Vector3.one;
-					mGlowScript = (GlowScript)mGlowObj.GetComponent<GlowScript>();
+					mGlowScript = mGlowObj.GetComponent<GlowScript>();
 				}
 				mGlowObj.transform.position = gameObject.transform.position + glowOffset;
 				mGlowScript.GlowStyle = mCurrentStyle;

@@ -115,13 +115,13 @@ public class PlayerClick : MouseHandlerScript
         {
             authorityText2Digit.gameObject.SetActive(true);
             authorityText3Digit.gameObject.SetActive(false);
-            authorityText2Digit.text = ((int)mAuthority).ToString();
+            authorityText2Digit.text = mAuthority.ToString();
         }
         else
         {
             authorityText2Digit.gameObject.SetActive(false);
             authorityText3Digit.gameObject.SetActive(true);
-            authorityText3Digit.text = ((int)mAuthority).ToString();
+            authorityText3Digit.text = mAuthority.ToString();
         }
     }
     public void SetAuthority(int auth)
