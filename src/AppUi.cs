@@ -369,8 +369,7 @@ public class AppUi : MonoBehaviour, IAppUi {
     public GameObject CombatIcon { get { return combatCounter.transform.parent.gameObject; } }
 
     private SaveTransform saveLoc(string locname) {
-        var res = SaveTransform.SaveLoc(this, locname);
-        return res;
+        return SaveTransform.SaveLoc(this, locname);
     }
 
     private void InitLocations() {
@@ -1151,8 +1150,7 @@ public class AppUi : MonoBehaviour, IAppUi {
                 LoadTexture(cmdtextures, textures[i]);
             }
             if (cmdtextures.Count == choices.Length) {
-                var ipt = cardMenuSystem;
-                ipt.ShowMenu(srcCard, data, cmdtextures.ToArray(), callback, cancellable);
+                cardMenuSystem.ShowMenu(srcCard, data, cmdtextures.ToArray(), callback, cancellable);
                 return;
             }
         }
@@ -1281,22 +1279,19 @@ public class AppUi : MonoBehaviour, IAppUi {
 
     private SaveTransform GetDiscardTransform(GamePlayer player, int idx) {
         int pidx = player == game.localPlayer ? 0 : 1;
-        var res = mDiscardLocs[pidx].OffsetY(0.025f * idx);
-        return res;
+        return mDiscardLocs[pidx].OffsetY(0.025f * idx);
     }
 
     public SaveTransform GetDiscardTopTransform(GamePlayer player) {
         int endpos = player.discard.Count + 1;
 
         int pidx = player == game.localPlayer ? 0 : 1;
-        var res = mDiscardLocs[pidx].OffsetY(0.025f * endpos);
-        return res;
+        return mDiscardLocs[pidx].OffsetY(0.025f * endpos);
     }
 
     private SaveTransform GetDeckTransform(GamePlayer player, int idx) {
         int pidx = player == game.localPlayer ? 0 : 1;
-        var res = mDeckLocs[pidx].OffsetY(0.005f * idx);
-        return res;
+        return mDeckLocs[pidx].OffsetY(0.005f * idx);
     }
 
     private SaveTransform GetExplorerTransform(int idx) {
@@ -1304,8 +1299,7 @@ public class AppUi : MonoBehaviour, IAppUi {
     }
 
     private SaveTransform GetOppDiscardTransform(int idx) {
-        SaveTransform res = mMainDeckLoc;
-        return res;
+        return mMainDeckLoc;
     }
 
     private void DestroyGameObjects(List<GameCard> cards) {
