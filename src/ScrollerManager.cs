@@ -80,9 +80,9 @@ public class ScrollerManager : MonoBehaviour
         }
         else
         {
-            int xx = mLocs.Count - 1;
-            Vector3 newpos = mLocs[xx].position + RightOffset * (i - xx);
-            return new SaveTransform(mLocs[0].ui, newpos, mLocs[xx].rotation, mLocs[xx].localScale, name + "-" + i);
+            int lastIdx = mLocs.Count - 1;
+            Vector3 newpos = mLocs[lastIdx].position + RightOffset * (i - lastIdx);
+            return new SaveTransform(mLocs[0].ui, newpos, mLocs[lastIdx].rotation, mLocs[lastIdx].localScale, name + "-" + i);
         }
 
     }
